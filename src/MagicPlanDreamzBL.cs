@@ -4,13 +4,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
     using System;
     using System.Data;
     using Bralerio.Shared.DataAccess;
-    using Bralerio.Shared.CommonLibrary;
     using Bralerio.AppServices.Exception;
-    using Bralerio.AppServices.IBridge.VMGold.MF.CommonLib;
     using Bralerio.Shared.Report;
-    using Bralerio.Shared.Report.CommonLibrary;
-    using Bralerio.AppServices.BridgeFactory.VMGold.MF.CommonLib;
-    using Bralerio.AppServices.BridgeFactory.VMGold.MF.CommonLib.Authenticate;
     using Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF;
     using Bralerio.Shared.VMGold.MF;
     #endregion  NameSpaces End

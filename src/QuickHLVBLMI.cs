@@ -3,8 +3,6 @@ using System;
 using Bralerio.Shared.Report;
 using Bralerio.Shared.DataAccess;
 using Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF;
-using Bralerio.AppServices.IBridge.VMGold.MF.CommonLib;
-using Bralerio.AppServices.BridgeFactory.VMGold.MF.CommonLib;
 using System.Data;
 using Bralerio.AppServices.Exception;
 #endregion

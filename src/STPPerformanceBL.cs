@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Bralerio.Shared.DataAccess;
 using Bralerio.Shared.Report;
-using Bralerio.Shared.Report.CommonLibrary;
 using Bralerio.Shared;
 
 

@@ -4,8 +4,6 @@ using System.IO;
 using Bralerio.Shared.Report;
 using Bralerio.Shared.VMGold.MF;
 using Bralerio.AppServices.Exception;
-using Bralerio.AppServices.BridgeFactory.VMGold.MF.CommonLib;
-using Bralerio.AppServices.IBridge.VMGold.MF.CommonLib;
 using Bralerio.Shared.DataAccess;
 using Bralerio.AppServices.DataAccess.DALFactory.VMGold.MF;
 using Microsoft.VisualBasic;
