@@ -50,7 +50,7 @@ namespace Bralerio.Shared
     {
         /// <summary>
         /// The annual rate, in percent rounded to 2 places, at which the flows' present values on
-        /// actual days / 365 add up to zero.
+        /// actual days / 365 add up to zero; 0 when no rate does.
         /// </summary>
         public double XIRR(XIRRValues xirrValues)
         {
@@ -69,14 +69,16 @@ namespace Bralerio.Shared
             };
             double low = -0.999999;
             double high = 1;
+            // The rate is bracketed a power of ten at a time; flows with no rate give 0.
             while (Math.Sign(presentValue(low)) == Math.Sign(presentValue(high)))
             {
-                if (high > 1e6)
-                    throw new ArgumentException("XIRR has no rate for these cash flows.");
+                if (high > 1e10)
+                    return 0;
+                low = high;
                 high *= 10;
             }
             // Bisection: the rate lies between low and high, where the present value changes sign.
-            for (int i = 0; i < 200; i++)
+            for (int i = 0; i < 100; i++)
             {
                 double middle = (low + high) / 2;
                 if (Math.Sign(presentValue(middle)) == Math.Sign(presentValue(low)))

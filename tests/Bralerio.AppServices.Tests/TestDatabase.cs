@@ -1,3 +1,4 @@
+using System;
 using System.Data.Common;
 using System.IO;
 using System.Linq;
@@ -16,7 +17,7 @@ namespace Bralerio.AppServices.Tests
         {
             SqliteConnection connection = new SqliteConnection("Data Source=:memory:");
             connection.Open();
-            Execute(connection, File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "DataAccess", "Schema.sql")));
+            Execute(connection, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "DataAccess", "Schema.sql")));
             return new DataLib(connection);
         }
 
@@ -31,6 +32,19 @@ namespace Bralerio.AppServices.Tests
                     command.Parameters.Add(new SqliteParameter("@" + names[i], nameValuePairs[2 * i + 1]));
                 command.ExecuteNonQuery();
             }
+        }
+
+        /// <summary>Inserts a fund's NAVs given as date and NAV pairs.</summary>
+        public static void NAVs(this DataLib dataLib, int fundID, params object[] dateNAVPairs)
+        {
+            for (int i = 0; i < dateNAVPairs.Length; i += 2)
+                dataLib.Insert("NAV", "FundID", fundID, "NAVDate", Date(dateNAVPairs[i]), "NAV", dateNAVPairs[i + 1]);
+        }
+
+        /// <summary>A date as the database stores it.</summary>
+        public static string Date(object date)
+        {
+            return date is DateTime ? ((DateTime)date).ToString("yyyy-MM-dd") : (string)date;
         }
 
         /// <summary>Parameters from name and value pairs.</summary>

@@ -1,0 +1,41 @@
+using Bralerio.AppServices.BusinessLogic.VMGold.MF;
+using Bralerio.Shared.DataAccess;
+using Bralerio.Shared.Report;
+using Xunit;
+
+namespace Bralerio.AppServices.Tests
+{
+    public class STPPerformanceBLTests
+    {
+        private static ProcessParameters Parameters(string frequency, int transfers)
+        {
+            ProcessParameters parameters = TestDatabase.Parameters("FUNDID", 1, "ToFUNDID", 2, "FUND", "Alpha Liquid", "ToFUND", "Beta Equity",
+                "FROMDATE", "2020-01-01", "STARTDATE", "2020-02-01", "FREQUENCY", frequency, "NUMBER_OF_INSTALLMENT", transfers,
+                "INSTALLMENT_AMOUNT", 1000, "ENDDATE", "1900-01-01", "INITIAL_AMOUNT", 10000, "WITHDRAWAL_FROM", 0, "FrmTO", "");
+            foreach (string name in new[] { "XIRR", "DIVIDENDS", "MARKET_VALUE", "WITHDRAWALS", "ABS_RETURN", "ToXIRR", "ToDIVIDENDS",
+                "ToMARKET_VALUE", "ToWITHDRAWALS", "ToABS_RETURN", "TotalMARKET_VALUE", "TotalXIRR", "TotalABS_RETURN" })
+                parameters.Add(new ProcessParameter(name, 0));
+            return parameters;
+        }
+
+        [Fact]
+        public void MonthlyTransfersMoveValueToTheOtherFund()
+        {
+            DataLib db = TestDatabase.Open();
+            db.NAVs(1, "2020-01-01", 10, "2020-02-01", 20, "2020-03-01", 20);
+            db.NAVs(2, "2020-01-01", 5, "2020-02-01", 10, "2020-03-01", 20);
+            ProcessParameters parameters = Parameters("M", 2);
+            DataMembers members = new STPPerformanceBL(db).ProcessData(parameters);
+            Assert.Equal(4, members.Count);
+            // 1000 units at 10; 50 move out at 20 in February and March, leaving 900 worth 18000.
+            Assert.Equal(18000m, parameters["MARKET_VALUE"].Value);
+            Assert.Equal(2000m, parameters["WITHDRAWALS"].Value);
+            Assert.Equal(100m, parameters["ABS_RETURN"].Value);
+            // The transfers buy 100 units at 10 and 50 at 20: 150 worth 3000.
+            Assert.Equal(3000m, parameters["ToMARKET_VALUE"].Value);
+            Assert.Equal(50m, parameters["ToABS_RETURN"].Value);
+            Assert.Equal(21000m, parameters["TotalMARKET_VALUE"].Value);
+            Assert.Equal(110m, parameters["TotalABS_RETURN"].Value);
+        }
+    }
+}
