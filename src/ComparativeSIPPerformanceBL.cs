@@ -43,7 +43,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             decimal installmentAmount = 0.0M, unitsPerInstallment = 0.0M, latestNAV = 0.0M, presentValue = 0.0M, absoluteReturn = 0.0M;
             decimal totalInvested = 0.0M, totalUnitsAccumulated = 0.0M, totalDividendAmount = 0.0M, averagePrice = 0.0M, averageCost = 0.0M;
             decimal XIRR = 0.0M, totalAverageCost = 0.0M;
-            decimal totalUnitsAccumulatedAsOnTodays = 0.0M;
             int period = 0;
             byte j = 0;
             string basis = "";
@@ -260,10 +259,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 else
                                     averagePrice = 0;
 
-                                // The "AveragePrice" column receives the sum of the running
-                                // average prices of every instalment, not a single price.
-                                totalUnitsAccumulatedAsOnTodays += averagePrice;
-
                                 // Instalments fall on the same day of each following month.
                                 // AddMonths clamps to the month's last day, so a start on the 31st
                                 // moves to the 30th or earlier and stays there.
@@ -285,7 +280,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             row["RecordNumber"] = j;
                             row["TotalInvested"] = totalInvested;
                             row["UnitsAccumulated"] = totalUnitsAccumulated;
-                            row["AveragePrice"] = totalUnitsAccumulatedAsOnTodays;
+                            row["AveragePrice"] = averagePrice;
                             row["PresentValue"] = presentValue;
                             row["DividendPaid"] = totalDividendAmount;
                             XIRR = System.Convert.ToDecimal(financialFunctions.XIRR(xirrValues));
@@ -313,7 +308,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             // that were priced.
                             totalUnitsAccumulated = 0;
                             totalInvested = 0;
-                            totalUnitsAccumulatedAsOnTodays = 0;
+                            averageCost = 0;
                             period = 0;
                             presentValue = 0;
                             totalDividendAmount = 0;

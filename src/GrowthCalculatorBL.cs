@@ -386,8 +386,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             processParameters5.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
                             processParameters5.Add(new ProcessParameter("DateFrom", newDate));
                             // The dividend window runs from the start date forward by noOfMonths,
-                            // so for a custom range it ends near today rather than at ToDate.
-                            processParameters5.Add(new ProcessParameter("DateTo", newDate.AddMonths(noOfMonths)));
+                            // or to ToDate for a custom range, where the holding is valued.
+                            processParameters5.Add(new ProcessParameter("DateTo", isFromDate ? Convert.ToDateTime(strToDate) : newDate.AddMonths(noOfMonths)));
                             processParameters5.Add(new ProcessParameter("Type", DIVIDEND));
                             dsDiv = processReportData.ProcessReportData(processParameters5);
                             if (dsDiv.Tables["DividendTable"].Rows.Count > 0)

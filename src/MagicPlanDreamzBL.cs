@@ -185,9 +185,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 foreach (DataRow objRow in processData.Tables["ObjectiveData"].Rows)
                 {
                     DataRow reObjeRow = reObjecTable.NewRow();
-                    // This uses today's year rather than the quote year, so a report regenerated
-                    // in a later year shows a different Year.
-                    reObjeRow["Year"] = Convert.ToInt32(DateTime.Today.Year.ToString());
+                    reObjeRow["Year"] = quotDate.Year;
                     reObjeRow["YourAge"] = processData.Tables["QuotationData"].Rows[0]["AGE"];
                     reObjeRow["ChildAge"] = objRow["ChilAge"];
                     reObjeRow["ChildName"] = objRow["ChilName"];

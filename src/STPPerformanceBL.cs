@@ -774,11 +774,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             }
                             else
                             {
-                                paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
-                                // For weekly plans monthsCount is 0, so a second DATETO seven days
-                                // ahead is also added. Which of the two DATETO entries applies is
-                                // decided by the data layer.
-                                if (frequency=='W') paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(7)));
+                                // For weekly plans monthsCount is 0, so the window runs seven days
+                                // ahead instead, as for the receiving fund.
+                                if (frequency=='W') paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(7))); else paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
                             }
                         }
                         else if (i == numberOfInstallment)

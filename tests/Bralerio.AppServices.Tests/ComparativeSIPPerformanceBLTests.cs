@@ -47,5 +47,13 @@ namespace Bralerio.AppServices.Tests
             Assert.Equal(101m, oneYear["XIRR-AbsoluteReturn"]);
             Assert.Equal(24000m, table.Rows[1]["PresentValue"]);
         }
+
+        [Fact]
+        public void AveragePriceIsEachRowsInvestedOverItsUnits()
+        {
+            DataTable table = Run();
+            Assert.Equal(10m, table.Rows[0]["AveragePrice"]);
+            Assert.Equal(10m, table.Rows[1]["AveragePrice"]);
+        }
     }
 }

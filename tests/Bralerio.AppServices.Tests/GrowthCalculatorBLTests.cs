@@ -63,5 +63,13 @@ namespace Bralerio.AppServices.Tests
             Assert.Equal(500m, factored["UnitsAccumulated"]);
             Assert.Equal(25000m, factored["PresentValue"]);
         }
+
+        [Fact]
+        public void CustomRangeCountsOnlyTheDividendsUpToToDate()
+        {
+            DataRow custom = Row(Run(), "Alpha Equity", 7);
+            Assert.Equal(2000m, custom["DividendPaid"]);
+            Assert.Equal(120m, custom["XIRR-AbsoluteReturn"]);
+        }
     }
 }

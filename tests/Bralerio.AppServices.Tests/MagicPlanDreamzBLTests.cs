@@ -52,5 +52,13 @@ namespace Bralerio.AppServices.Tests
             Assert.Equal(121000.0, education.Rows[1]["FutuAmount"]);
             Assert.Equal("2021 to 2022", report.Tables["REInvestmentOverviewTable"].Rows[0]["Period"]);
         }
+
+        [Fact]
+        public void ObjectiveYearIsTheQuotationYear()
+        {
+            DataRow objective = Run().Tables["REObjectiveTable"].Rows[0];
+            Assert.Equal(2020, objective["Year"]);
+            Assert.Equal(16, objective["ChildAgeFrom"]);
+        }
     }
 }

@@ -37,5 +37,18 @@ namespace Bralerio.AppServices.Tests
             Assert.Equal(21000m, parameters["TotalMARKET_VALUE"].Value);
             Assert.Equal(110m, parameters["TotalABS_RETURN"].Value);
         }
+
+        [Fact]
+        public void WeeklyPlanCountsTheSourceFundsDividends()
+        {
+            DataLib db = TestDatabase.Open();
+            db.NAVs(1, "2020-01-01", 10);
+            db.NAVs(2, "2020-01-01", 10);
+            db.Insert("Dividend", "FundID", 1, "RecoDate", "2020-02-10", "DiviAmou", 1);
+            ProcessParameters parameters = Parameters("W", 3);
+            new STPPerformanceBL(db).ProcessData(parameters);
+            // 100 units move out on 1 and 8 February; the dividend of 10 February is paid on 800.
+            Assert.Equal(800m, parameters["DIVIDENDS"].Value);
+        }
     }
 }
