@@ -37,19 +37,17 @@ namespace Bralerio.AppServices.DataAccess.DAL.VMGold.MF
         {
             DataSet dataSet = new DataSet();
             object fundID = Parameter(processParameters, "FundID");
-            switch (Convert.ToByte(Parameter(processParameters, "Type")))
+            byte type = Convert.ToByte(Parameter(processParameters, "Type"));
+            // The upper-case family's codes 1 and 2 are the other family's 2 and 1.
+            if (upperCaseNames && (type == 1 || type == 2))
+                type = (byte)(3 - type);
+            switch (type)
             {
                 case 1:
-                    if (upperCaseNames)
-                        LoadTable(dataSet, "LatestNAVTable", LATEST_NAV, "FundID", fundID);
-                    else
-                        LoadTable(dataSet, "NAVTable", NAV_ON_DATE, "FundID", fundID, "StartDate", Parameter(processParameters, "StartDate"));
+                    LoadTable(dataSet, "NAVTable", NAV_ON_DATE, "FundID", fundID, "StartDate", Parameter(processParameters, "StartDate"));
                     break;
                 case 2:
-                    if (upperCaseNames)
-                        LoadTable(dataSet, "NAVTable", NAV_ON_DATE, "FundID", fundID, "StartDate", Parameter(processParameters, "StartDate"));
-                    else
-                        LoadTable(dataSet, "LatestNAVTable", LATEST_NAV, "FundID", fundID);
+                    LoadTable(dataSet, "LatestNAVTable", LATEST_NAV, "FundID", fundID);
                     break;
                 case 3:
                     LoadTable(dataSet, "DividendTable", DIVIDENDS, "FundID", fundID, "DateFrom", Parameter(processParameters, "DateFrom"), "DateTo", Parameter(processParameters, "DateTo"));
