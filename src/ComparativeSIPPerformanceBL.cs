@@ -165,8 +165,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             latestNAVDataset = processReportData.ProcessReportData(latestNAV1);
 
                             // If the latest NAV query returns nothing, NAV and NAVDate stay empty,
-                            // and latestNAV keeps the last value it was given.
-                            tdate = new DateTime();
+                            // the holding is valued at 0 and the closing flow is dated today.
+                            latestNAV = 0;
+                            tdate = DateTime.Today;
                             if (latestNAVDataset.Tables["LatestNAVTable"].Rows.Count > 0)
                             {
                                 latestNAV = System.Convert.ToDecimal(latestNAVDataset.Tables["LatestNAVTable"].Rows[0][0]);
@@ -185,9 +186,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 nav.Add(new Bralerio.Shared.Report.ProcessParameter("Type", NAV));
                                 navDataSet = processReportData.ProcessReportData(nav);
 
-                                // If no NAV row is returned for this date, unitsPerInstallment
-                                // keeps the value from the previous instalment, and no units are
-                                // added for this month.
+                                // If no NAV row is returned for this date, no units are bought
+                                // this month.
+                                unitsPerInstallment = 0;
                                 if (navDataSet.Tables["NAVTable"].Rows.Count > 0)
                                 {
                                     decimal netassertvalue = System.Convert.ToDecimal(navDataSet.Tables["NAVTable"].Rows[0][0]);
@@ -285,8 +286,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             row["DividendPaid"] = totalDividendAmount;
                             XIRR = System.Convert.ToDecimal(financialFunctions.XIRR(xirrValues));
                             // Simple return counts dividends as gains. Invested 12000, value 13000
-                            // and dividends 200 give (13000 + 200 - 12000) / 12000 * 100 = 10.
-                            absoluteReturn = ((presentValue + totalDividendAmount - totalInvested) / totalInvested) * 100;
+                            // and dividends 200 give (13000 + 200 - 12000) / 12000 * 100 = 10. With
+                            // no instalment yet it stays 0.
+                            if (totalInvested != 0)
+                                absoluteReturn = ((presentValue + totalDividendAmount - totalInvested) / totalInvested) * 100;
                             // Only "XIRR" and "Absolute" fill the return column; any other basis
                             // leaves it empty.
                             if (basis == "XIRR")

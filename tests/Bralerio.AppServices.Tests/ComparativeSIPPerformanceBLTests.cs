@@ -55,5 +55,33 @@ namespace Bralerio.AppServices.Tests
             Assert.Equal(10m, table.Rows[0]["AveragePrice"]);
             Assert.Equal(10m, table.Rows[1]["AveragePrice"]);
         }
+
+        [Fact]
+        public void FundsWithoutPricesOrInstalmentsGiveZeroReturns()
+        {
+            DataLib db = TestDatabase.Open();
+            db.Insert("Fund", "FundID", 1, "AMC", "Alpha", "FundName", "Alpha Equity", "FundOpti", "G", "InceDate", "2000-01-01");
+            db.NAVs(1, "2000-01-01", 10);
+            // Fund 2 has no NAV at all; fund 3 was launched today, so it has had no instalment yet.
+            db.Insert("Fund", "FundID", 2, "AMC", "Beta", "FundName", "Beta Equity", "FundOpti", "G", "InceDate", "2000-01-01");
+            db.Insert("Fund", "FundID", 3, "AMC", "Gamma", "FundName", "Gamma Equity", "FundOpti", "G", "InceDate", TestDatabase.Date(DateTime.Today));
+            db.NAVs(3, DateTime.Today, 10);
+            DataTable funds = new DataTable();
+            funds.Columns.Add("FundID");
+            funds.Columns.Add("AMC");
+            funds.Columns.Add("FundName");
+            funds.Rows.Add("1", "Alpha", "Alpha Equity");
+            funds.Rows.Add("2", "Beta", "Beta Equity");
+            funds.Rows.Add("3", "Gamma", "Gamma Equity");
+            DataTable table = new ComparativeSIPPerformanceBL(db).ProcessData(TestDatabase.Parameters(
+                "SelectedFundTable", funds, "InstallmentAmount", 1000, "Basis", "XIRR")).First().DataSource.Tables["REComparativeSIPTable"];
+            DataRow unpriced = table.Rows[1];
+            Assert.Equal("Beta Equity", unpriced["FundName"]);
+            Assert.Equal(0m, unpriced["PresentValue"]);
+            Assert.Equal(0m, unpriced["XIRR-AbsoluteReturn"]);
+            DataRow launched = table.Rows.Cast<DataRow>().Single(r => (string)r["FundName"] == "Gamma Equity");
+            Assert.Equal(0m, launched["TotalInvested"]);
+            Assert.Equal(0m, launched["XIRR-AbsoluteReturn"]);
+        }
     }
 }
