@@ -357,8 +357,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 {
                     curFvTot = 0;
                     curPVTot = 0;
-                    // An education item lasting longer than SuppYear years finds no year row, and
-                    // indexing [0] then throws.
+                    // An education item lasting longer than SuppYear years has no year row for its
+                    // later years. They still add to the need, but not to the fund flow.
                     for (int j = 1; j <= Convert.ToInt32(drEducation["YearRema"]); j++)
                     {
                         // Education uses its own inflation rate and beginning-of-period timing,
@@ -369,10 +369,13 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         curFvTot = curFvTot + curresult;
                         curPVTot = curPVTot + Convert.ToInt64(Microsoft.VisualBasic.Financial.PV(sglIntRate, j - 1, 0, curresult * -1));
 
-                        cons3Row = Counselor3.Select("YearNo = " + j)[0];
-                        cons3Row["Description"] = cons3Row["Description"] + "," + intSrNo;
-                        cons3Row["CashNeeded"] = Convert.ToDouble(cons3Row["CashNeeded"]) + curresult;
-                        Counselor3.AcceptChanges();
+                        if (Counselor3.Select("YearNo = " + j).Length != 0)
+                        {
+                            cons3Row = Counselor3.Select("YearNo = " + j)[0];
+                            cons3Row["Description"] = cons3Row["Description"] + "," + intSrNo;
+                            cons3Row["CashNeeded"] = Convert.ToDouble(cons3Row["CashNeeded"]) + curresult;
+                            Counselor3.AcceptChanges();
+                        }
                     }
 
                     cons1Row = Counselor1.NewRow();

@@ -44,5 +44,23 @@ namespace Bralerio.AppServices.Tests
             Assert.Equal(42, header["RAge"]);
             Assert.Equal(1101973.0, header["ClaimAmt"]);
         }
+
+        [Fact]
+        public void EducationLongerThanTheSupportPeriodDrawsOnlyWithinIt()
+        {
+            DataLib db = TestDatabase.Open();
+            db.Insert("CounselorMaster", "CounselorID", 7, "BirtDate", "1980-01-01", "AnnuTakeHome", 600000, "BasiExpe", 100000,
+                "LifeStylExpe", 0, "InflRate", 0, "InteRate", 0, "EducInflRate", 0, "SuppYear", 2, "PensProv", 0, "AcciProt", 0,
+                "MediProt", 0, "RunnCred", 0);
+            db.Insert("EducationData", "CounselorID", 7, "Description", "Son", "Amount", 20000, "YearRema", 3);
+
+            DataSet report = new CounselorBLMI(db).ProcessData(TestDatabase.Parameters("CounselorID", 7))[0].DataSource;
+            // The third year of education falls after the support period: it is still needed,
+            // but no year of the fund flow pays it.
+            Assert.Equal(60000L, report.Tables["Counselor1"].Rows[2]["PresentValue"]);
+            DataTable flow = report.Tables["Counselor3"];
+            Assert.Equal(2, flow.Rows.Count);
+            Assert.Equal(120000L, flow.Rows[1]["CashNeeded"]);
+        }
     }
 }
