@@ -186,6 +186,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 // Keeps the yearly investment for the report header, because investAmtTotal is the
                 // figure the yearly loop works from.
                 investmentMain = investAmtTotal;
+                tmpPremium = premium;
 
                 FormatInsurancetable();
 
@@ -250,8 +251,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
 
                     // For single payment, premium stays 0 from year 2 onward. YearlyPremium,
-                    // written after the loop, therefore shows 0 for single-payment quotations once
-                    // the term is longer than one year.
+                    // written after the loop, shows the first year's premium kept in tmpPremium.
                     if (modeOfPayment == 0 && term > 1)
                     {
                         premium = 0;
@@ -299,7 +299,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 dataset.Tables["QuotationData"].Rows[0]["TermRideYearUpto"] = dr[0]["YearUpto"];
 
                 dataset.Tables["QuotationData"].Rows[0]["YearlyInvestMent"] = investmentMain;
-                dataset.Tables["QuotationData"].Rows[0]["YearlyPremium"] = premium;
+                dataset.Tables["QuotationData"].Rows[0]["YearlyPremium"] = tmpPremium;
 
                 dr = dataset.Tables["InsuranceData"].Select("RideType=3");
 
@@ -619,9 +619,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     {
                         beniIlluDataRow["Premium"] = premium;
 
-                        // The cursor is guarded against running past the last band, but after it
-                        // advances it is used unchecked. The bands must cover every age reached,
-                        // and each band must follow on from the previous one.
+                        // The cursor moves at most one band a year; past the last band the
+                        // premium is left as it is.
                         if (!(invePattCount > invePatternData.Rows.Count - 1))
                         {
                             if (!(age >= Convert.ToInt32(invePatternData.Rows[invePattCount]["AgeFrom"]) &&
@@ -630,7 +629,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 invePattCount++;
                             }
 
-                            if (Convert.ToString(invePatternData.Rows[invePattCount]["RiskDesc"]) == "No Investments")
+                            if (!(invePattCount > invePatternData.Rows.Count - 1) && Convert.ToString(invePatternData.Rows[invePattCount]["RiskDesc"]) == "No Investments")
                             {
                                 beniIlluDataRow["Premium"] = 0;
                             }
@@ -651,7 +650,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             invePattCount++;
                         }
 
-                        if (Convert.ToString(invePatternData.Rows[invePattCount]["RiskDesc"]) == "No Investments")
+                        if (!(invePattCount > invePatternData.Rows.Count - 1) && Convert.ToString(invePatternData.Rows[invePattCount]["RiskDesc"]) == "No Investments")
                         {
                             beniIlluDataRow["Premium"] = 0;
                         }
@@ -725,9 +724,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     {
                         i++;
 
-                        equiInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Equity"])) / 100;
-                        balInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Balanced"])) / 100;
-                        debtInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Debt"])) / 100;
+                        if (i <= Convert.ToInt32(invePattern.Rows.Count - 1))
+                        {
+                            equiInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Equity"])) / 100;
+                            balInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Balanced"])) / 100;
+                            debtInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Debt"])) / 100;
+                        }
                     }
                 }
                 }
@@ -811,9 +813,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         if ((term <= terms))
                         {
                             m++;
-                            equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Equity"])) / 100;
-                            balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Balanced"])) / 100;
-                            debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Debt"])) / 100;
+                            if (m <= Convert.ToInt32(invePatternData.Rows.Count - 1))
+                            {
+                                equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Equity"])) / 100;
+                                balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Balanced"])) / 100;
+                                debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Debt"])) / 100;
+                            }
                         }
                     }
                 }
@@ -919,15 +924,18 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         if ((term <= terms))
                         {
                             n++;
-                            equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Equity"])) / 100;
-                            balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Balanced"])) / 100;
-                            debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Debt"])) / 100;
+                            if (n <= Convert.ToInt32(invePatternData.Rows.Count - 1))
+                            {
+                                equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Equity"])) / 100;
+                                balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Balanced"])) / 100;
+                                debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Debt"])) / 100;
+                            }
                         }
                     }
 
                     // A "No Investments" band shows no annual investment and no risk charges for
-                    // that year.
-                    if (Convert.ToString(invePatternData.Rows[n]["RiskDesc"]) == "No Investments")
+                    // that year, and so does an age past the last band.
+                    if (n > Convert.ToInt32(invePatternData.Rows.Count - 1) || Convert.ToString(invePatternData.Rows[n]["RiskDesc"]) == "No Investments")
                     {
                         totalInvestAmt = 0;
                         riskCost = 0;

@@ -8,8 +8,8 @@ namespace Bralerio.AppServices.Tests
 {
     public class FreedomULIPBLTests
     {
-        /// <summary>A two-year plan: instalment 1000, premium 200, all in one 60/30/10 age band.</summary>
-        private static DataSet Run(int modeOfPayment)
+        /// <summary>A two-year plan from age 30: instalment 1000, premium 200, all in one 60/30/10 age band.</summary>
+        private static DataSet Run(int modeOfPayment, int bandAgeTo = 60)
         {
             DataLib db = TestDatabase.Open();
             db.Insert("QuotationData", "QuotID", 1, "Age", 30, "Term", 2, "Premium", 200, "IsGrowComp", 1, "ApplyRiskGrowAt", 0,
@@ -21,7 +21,7 @@ namespace Bralerio.AppServices.Tests
             db.Insert("InsuranceData", "QuotID", 1, "RideType", 2, "RideSum", 50000, "YearUpto", 2);
             db.Insert("InsuranceData", "QuotID", 1, "RideType", 3, "RideSum", 200000, "YearUpto", 1);
             db.Insert("CashFlowData", "QuotID", 1, "CashYear", 2, "Amount", 5000);
-            db.Insert("InvestmentpatternData", "QuotID", 1, "AgeFrom", 18, "AgeTo", 60, "RiskDesc", "Moderate", "Equity", 60, "Balanced", 30, "Debt", 10);
+            db.Insert("InvestmentpatternData", "QuotID", 1, "AgeFrom", 18, "AgeTo", bandAgeTo, "RiskDesc", "Moderate", "Equity", 60, "Balanced", 30, "Debt", 10);
             db.Insert("PerformanceData", "QuotID", 1, "ProjYear", "1", "Equity", 15, "Balanced", 10, "Debt", 7);
             db.Insert("PerformanceData", "QuotID", 1, "ProjYear", "2", "Equity", 14, "Balanced", 9, "Debt", 7);
             db.Insert("RecommendedFundData", "QuotID", 1, "FundName", "Equity Fund");
@@ -59,10 +59,24 @@ namespace Bralerio.AppServices.Tests
             DataRow halfYearly = Run(3).Tables["RECustomerTable"].Rows[0];
             Assert.Equal(2000.0, halfYearly["YearlyInvestMent"]);
             Assert.Equal(400, halfYearly["YearlyPremium"]);
-            // A single payment invests once; its premium is not charged after the first year.
+            // A single payment invests once and pays its premium once, in the first year.
             DataRow single = Run(0).Tables["RECustomerTable"].Rows[0];
             Assert.Equal(1000.0, single["YearlyInvestMent"]);
-            Assert.Equal(0, single["YearlyPremium"]);
+            Assert.Equal(200, single["YearlyPremium"]);
+        }
+
+        [Fact]
+        public void NothingIsInvestedPastTheLastAgeBand()
+        {
+            foreach (int modeOfPayment in new[] { 0, 1 })
+            {
+                // The only band ends at 30, the age of the first year.
+                DataSet report = Run(modeOfPayment, 30);
+                DataRow secondYear = report.Tables["REFundInveBreakUpTable"].Rows[1];
+                Assert.Equal(0.0, secondYear["Equity"]);
+                Assert.Equal(0.0, report.Tables["REInvestmentGrowthTable"].Rows[1]["EquiInve"]);
+                Assert.Equal(0.0, report.Tables["REBenifitIlluTable"].Rows[1]["AnnualInvestment"]);
+            }
         }
     }
 }
