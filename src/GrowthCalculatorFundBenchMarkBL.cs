@@ -60,9 +60,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         ds.Tables[1].TableName = "BenchMark";
                 }
 
-                // This uses ds without the null check above, so a null result from the data layer
-                // throws here.
-                if (ds.Tables.Count > 0)
+                // With no result from the data layer the collection stays empty.
+                if (ds != null && ds.Tables.Count > 0)
                 {
                     dataMember.DataSource = ds;
                     dataMembers.Add(dataMember);
