@@ -121,6 +121,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 objFinancial = new Financial();
                 iProcessReportData = CreateDALInstance();
 
+                // Each run starts from empty totals.
+                totalUnits = 0;
+                unitsClosingBalance = 0;
+                sumInstallmentAmount = 0;
                 fundID = Convert.ToInt32(processParameters.Item("FUNDID").Value);
                 startDate = Convert.ToDateTime(processParameters.Item("STARTDATE").Value);
                 frequency = Convert.ToChar(processParameters.Item("FREQUENCY").Value);
@@ -152,8 +156,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
 
 
-                // An unknown frequency leaves monthsCount at 0, which keeps startDate from
-                // advancing. With an end date set, the loop below would then never end.
+                // Any other frequency has no step to advance startDate by, and is refused.
                 if (frequency == FREQUENCY_MONTHLY)
                 {
                     monthsCount = 1;
@@ -169,6 +172,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 else if (frequency == FREQUENCY_YEARLY)
                 {
                     monthsCount = 12;
+                }
+                else
+                {
+                    throw new Bralerio.AppServices.Exception.Exception("Unknown FREQUENCY " + frequency);
                 }
 
                 prams = new ProcessParameters();

@@ -68,5 +68,24 @@ namespace Bralerio.AppServices.Tests
             new HistoricalSIPBL(db).ProcessData(once);
             Assert.Equal(100.0, once["XIRR"].Value);
         }
+
+        [Fact]
+        public void ASecondRunOnTheSameInstanceStartsAfresh()
+        {
+            HistoricalSIPBL report = new HistoricalSIPBL(Database());
+            report.ProcessData(Parameters("2024-01-10", 3, "1900-01-01", 0));
+            DataTable sip = report.ProcessData(Parameters("2024-01-10", 3, "1900-01-01", 0))[0].DataSource.Tables["SIPTable"];
+            Assert.Equal(0m, sip.Rows[0]["UnitsOpeningBalance"]);
+            Assert.Equal(190m, sip.Rows[2]["UnitsClosingBalance"]);
+            Assert.Equal(15.7895m, sip.Rows[2]["AverageCost"]);
+        }
+
+        [Fact]
+        public void AnUnknownFrequencyIsRefused()
+        {
+            ProcessParameters parameters = Parameters("2024-01-10", 0, "2024-03-10", 0);
+            parameters["FREQUENCY"].Value = "X";
+            Assert.Throws<Bralerio.AppServices.Exception.Exception>(() => new HistoricalSIPBL(Database()).ProcessData(parameters));
+        }
     }
 }
