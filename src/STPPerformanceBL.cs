@@ -454,6 +454,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 {
                     monthsCount = 0;
                 }
+                else
+                {
+                    throw new Bralerio.AppServices.Exception.Exception("Unknown FREQUENCY " + frequency);
+                }
 
                 //copying the months count
                 monthsCountCopy = monthsCount;
@@ -588,7 +592,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         /// <summary>
         /// Counts dates from startDate through endDate inclusive at the given frequency. For
         /// example, monthly from 1 Jan to 1 Apr gives 4. If startDate is after endDate the count is
-        /// 0. An unknown code other than 'W' leaves the step at 0, and the loop never ends.
+        /// 0. GetData refuses any other frequency.
         /// </summary>
         private int CalculateNumberOfInstallment(DateTime startDate, DateTime endDate, char frequency)
         {
@@ -673,6 +677,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         private DateTime GetSTPTransactionData()
         {
             ProcessParameters parameters = null;
+            bool openingPurchase = swpDataTable.Rows.Count == 0;
 
             try
             {
@@ -974,11 +979,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                     // After the first row, which is the initial investment on fromDate, the next
                     // date jumps to startDateCopy, the first transfer date, instead of stepping by
-                    // the frequency. If no NAV was found yet, the date keeps stepping forward
-                    // until a price exists.
+                    // the frequency. Any other pass, one that found no NAV or stopped the plan,
+                    // steps forward.
                     if (swpDataTable.Rows.Count == 1)
                     {
-                        if (tempSIPDataTable.Rows.Count > 0)
+                        if (openingPurchase)
                         {
                             startDate = startDateCopy;
                         }
@@ -1023,6 +1028,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         private DateTime GetSTPTransactionDataToFund()
         {
             ProcessParameters parameters = null;
+            bool openingPurchase = swpDataTable.Rows.Count == 0;
 
             try
             {
@@ -1304,7 +1310,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                     if (swpDataTable.Rows.Count == 1)
                     {
-                        if (tempSIPDataTable.Rows.Count > 0 )
+                        if (openingPurchase)
                         {
                             startDate = startDateCopy;
                         }

@@ -134,8 +134,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 swpDataTable.Columns.Add("LatestNAVDate", typeof(DateTime));
                 swpDataTable.Columns.Add("IsSunday", typeof(bool));
 
-                // Any other frequency code leaves monthsCount at 0, so dates never advance and the
-                // loops below rely on the installment count or on fund data to stop.
+                // Any other frequency code has no step to advance the dates by, and is refused.
                 if (frequency == FREQUENCY_MONTHLY)
                 {
                     monthsCount = 1;
@@ -151,6 +150,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 else if (frequency == FREQUENCY_YEARLY)
                 {
                     monthsCount = 12;
+                }
+                else
+                {
+                    throw new Bralerio.AppServices.Exception.Exception("Unknown FREQUENCY " + frequency);
                 }
                 monthsCountCopy = monthsCount;
                 param = new ProcessParameters();
@@ -251,8 +254,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         }
         /// <summary>
         /// Counts dates from startDate up to and including endDate in steps of the frequency.
-        /// Example: monthly from Jan 1 to Apr 1 gives 4. An unknown frequency gives a step of 0 and
-        /// the loop never ends.
+        /// Example: monthly from Jan 1 to Apr 1 gives 4. ProcessData refuses any other frequency.
         /// </summary>
         private int CalculateNumberOfInstallment(DateTime startDate, DateTime endDate, char frequency)
         {
@@ -312,6 +314,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         private DateTime GetSWPTransactionData()
         {
             ProcessParameters param = null;
+            bool openingPurchase = swpDataTable.Rows.Count == 0;
             try
             {
                 param = new ProcessParameters();  
@@ -513,11 +516,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     // for loop advances it.
                     i = i + 1;
                 }
-                // After the opening purchase the date moves to STARTDATE, not FROMDATE plus one
-                // period. If that lookup failed, it moves forward one period instead.
+                // The pass that made the opening purchase moves the date to STARTDATE, not FROMDATE
+                // plus one period. Any other pass moves it forward one period.
                 if (swpDataTable.Rows.Count == 1)
                 {
-                    if (tempSIPDataTable.Rows.Count > 0)
+                    if (openingPurchase)
                     {
                         startDate = startDateCopy;
                     }

@@ -50,5 +50,21 @@ namespace Bralerio.AppServices.Tests
             // 100 units move out on 1 and 8 February; the dividend of 10 February is paid on 800.
             Assert.Equal(800m, parameters["DIVIDENDS"].Value);
         }
+
+        [Fact]
+        public void AnEndDatePlanStopsWhenTheFirstTransferIsTooLarge()
+        {
+            DataLib db = TestDatabase.Open();
+            db.NAVs(1, "2020-01-01", 10);
+            db.NAVs(2, "2020-01-01", 10);
+            ProcessParameters parameters = Parameters("M", 0);
+            parameters["ENDDATE"].Value = "2020-06-01";
+            parameters["INSTALLMENT_AMOUNT"].Value = 20000;
+            new STPPerformanceBL(db).ProcessData(parameters);
+            Assert.Equal(0m, parameters["WITHDRAWALS"].Value);
+            Assert.Equal(10000m, parameters["MARKET_VALUE"].Value);
+            parameters["FREQUENCY"].Value = "X";
+            Assert.Throws<Bralerio.AppServices.Exception.Exception>(() => new STPPerformanceBL(db).ProcessData(parameters));
+        }
     }
 }

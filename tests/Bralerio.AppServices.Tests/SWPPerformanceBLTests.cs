@@ -47,5 +47,19 @@ namespace Bralerio.AppServices.Tests
             Assert.Equal(800m, parameters["WITHDRAWALS"].Value);
             Assert.Equal(200m, parameters["MARKET_VALUE"].Value);
         }
+
+        [Fact]
+        public void AnEndDatePlanStopsWhenTheFirstWithdrawalIsTooLarge()
+        {
+            DataLib db = TestDatabase.Open();
+            db.NAVs(1, "2020-01-01", 10);
+            ProcessParameters parameters = Parameters(1000, 2000, 0);
+            parameters["ENDDATE"].Value = "2020-06-01";
+            DataMembers members = new SWPPerformanceBL(db).ProcessData(parameters);
+            Assert.Equal(1, members[0].DataSource.Tables["SIPTable"].Rows.Count);
+            Assert.Equal(0m, parameters["WITHDRAWALS"].Value);
+            parameters["FREQUENCY"].Value = "X";
+            Assert.Throws<Bralerio.AppServices.Exception.Exception>(() => new SWPPerformanceBL(db).ProcessData(parameters));
+        }
     }
 }
