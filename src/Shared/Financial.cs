@@ -50,21 +50,23 @@ namespace Bralerio.Shared
     {
         /// <summary>
         /// The annual rate, in percent rounded to 2 places, at which the flows' present values on
-        /// actual days / 365 add up to zero; 0 when no rate does.
+        /// actual days / 365 add up to zero; 0 when no rate does. Flows of nothing are left out,
+        /// whatever their date.
         /// </summary>
         public double XIRR(XIRRValues xirrValues)
         {
             DateTime firstDate = DateTime.MaxValue;
             foreach (XIRRValue xirrValue in xirrValues)
             {
-                if (xirrValue.Date < firstDate)
+                if (xirrValue.Amount != 0 && xirrValue.Date < firstDate)
                     firstDate = xirrValue.Date;
             }
             Func<double, double> presentValue = rate =>
             {
                 double sum = 0;
                 foreach (XIRRValue xirrValue in xirrValues)
-                    sum += xirrValue.Amount / Math.Pow(1 + rate, (xirrValue.Date - firstDate).TotalDays / 365);
+                    if (xirrValue.Amount != 0)
+                        sum += xirrValue.Amount / Math.Pow(1 + rate, (xirrValue.Date - firstDate).TotalDays / 365);
                 return sum;
             };
             double low = -0.999999;

@@ -21,6 +21,9 @@ namespace Bralerio.AppServices.Tests
             flows.Add(new XIRRValue(new DateTime(2021, 1, 1), -1000));
             flows.Add(new XIRRValue(new DateTime(2022, 1, 1), 500));
             Assert.Equal(-50.0, new Financial().XIRR(flows));
+            // A flow of nothing changes nothing, however early it is dated.
+            flows.Add(new XIRRValue(new DateTime(1900, 1, 1), 0));
+            Assert.Equal(-50.0, new Financial().XIRR(flows));
             flows.RemoveAt(1);
             Assert.Equal(0.0, new Financial().XIRR(flows));
         }
