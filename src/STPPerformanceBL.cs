@@ -267,7 +267,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     // funds.
                     processParameters.Item("TotalABS_RETURN").Value = ((closingBalanceMarketValue + (amount + amount1)) / initialAmount - 1) * 100;
 
-                   
+                    // A source fund that made no transaction leaves nothing to report.
+                    if (FirstData.Tables["SIPTable"] == null)
+                    {
+                        return dataMembers;
+                    }
+
                     FirstData.Tables["SIPTable"].Columns.Add("ToNAV", typeof(decimal));
                     FirstData.Tables["SIPTable"].Columns.Add("ToUnitsClosingBalance", typeof(decimal));
                     FirstData.Tables["SIPTable"].Columns.Add("ToMarketValue", typeof(decimal));
@@ -779,9 +784,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             }
                             else
                             {
-                                // For weekly plans monthsCount is 0, so the window runs seven days
-                                // ahead instead, as for the receiving fund.
-                                if (frequency=='W') paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(7))); else paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
+                                // For weekly plans monthsCount is 0, so the window runs to the day
+                                // before the next weekly transfer instead, as for the receiving fund.
+                                if (frequency=='W') paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(6))); else paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
                             }
                         }
                         else if (i == numberOfInstallment)
@@ -998,8 +1003,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     else
                     {
-                        startDate = startDate.AddMonths(monthsCount);
-                        if (frequency == 'W') startDate = startDate.AddMonths(monthsCount).AddDays(7);
+                        // A weekly plan steps a week, even on a first pass that steps other plans a month.
+                        if (frequency == 'W') startDate = startDate.AddDays(7); else startDate = startDate.AddMonths(monthsCount);
 
                     }
 
@@ -1061,7 +1066,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         DataRow dRow = tempSIPDataTable.Rows[0];
                         DataRow dataRow = swpDataTable.NewRow();
 
-                        sumInstallmentAmount += installmentAmount;
                         // The first receiving-fund row is an all-zero placeholder, so the
                         // receiving fund's rows line up with the source fund's initial-investment
                         // row. Its date is then reset to startDateCopy below.
@@ -1091,6 +1095,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                         else
                         {
+                            sumInstallmentAmount += installmentAmount;
                             //nav
                             dataRow["NAV"] = Math.Round(Convert.ToDecimal(dRow[NAV]), 4);
                             //date
@@ -1136,7 +1141,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 }
                                 else
                                 {
-                                    if (frequency=='W')  paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(7))); else paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
+                                    if (frequency=='W')  paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(6))); else paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
                                 }
                             }
 
@@ -1323,8 +1328,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     else
                     {
-                        startDate = startDate.AddMonths(monthsCount);
-                        if (frequency == 'W') startDate = startDate.AddMonths(monthsCount).AddDays(7);
+                        // A weekly plan steps a week, even on a first pass that steps other plans a month.
+                        if (frequency == 'W') startDate = startDate.AddDays(7); else startDate = startDate.AddMonths(monthsCount);
 
                     }
 

@@ -45,10 +45,31 @@ namespace Bralerio.AppServices.Tests
             db.NAVs(1, "2020-01-01", 10);
             db.NAVs(2, "2020-01-01", 10);
             db.Insert("Dividend", "FundID", 1, "RecoDate", "2020-02-10", "DiviAmou", 1);
+            db.Insert("Dividend", "FundID", 1, "RecoDate", "2020-02-08", "DiviAmou", 1);
+            db.Insert("Dividend", "FundID", 2, "RecoDate", "2020-02-08", "DiviAmou", 1);
             ProcessParameters parameters = Parameters("W", 3);
             new STPPerformanceBL(db).ProcessData(parameters);
-            // 100 units move out on 1 and 8 February; the dividend of 10 February is paid on 800.
-            Assert.Equal(800m, parameters["DIVIDENDS"].Value);
+            // 100 units move out on 1 and 8 February; the dividends of 8 and 10 February are paid
+            // once each, on the 800 units left after the transfer of the 8th.
+            Assert.Equal(1600m, parameters["DIVIDENDS"].Value);
+            // The other fund holds 200 units after the transfer of the 8th.
+            Assert.Equal(200m, parameters["ToDIVIDENDS"].Value);
+        }
+
+        [Fact]
+        public void ASourceFundWithoutPricesAtTheStart()
+        {
+            // Prices from 6 January: the weekly plan looks again a week after 1 January.
+            DataLib db = TestDatabase.Open();
+            db.NAVs(1, "2020-01-06", 10);
+            db.NAVs(2, "2020-01-06", 10);
+            DataMembers members = new STPPerformanceBL(db).ProcessData(Parameters("W", 3));
+            Assert.Equal(4, members.Count);
+            Assert.Equal(new System.DateTime(2020, 1, 8), members[0].DataSource.Tables["SIPTable"].Rows[0]["Date"]);
+            // No prices at all: nothing to report.
+            db = TestDatabase.Open();
+            db.NAVs(2, "2020-01-01", 10);
+            Assert.Empty(new STPPerformanceBL(db).ProcessData(Parameters("M", 2)));
         }
 
         [Fact]
