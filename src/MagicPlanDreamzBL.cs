@@ -1109,11 +1109,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     objeRow2["Inflation"] = objeRow1["Inflation"];
 
                     reObjecTable.Rows.Add(objeRow2);
-                    // When the child's age is 0, neither the child's age nor the parent's age
-                    // advances across the rows.
+                    // The parent's age advances every row; the child's only when the objective
+                    // gives one.
+                    cuAge = cuAge + 1;
                     if (childAge != 0)
                     {                    
-                        cuAge = cuAge + 1;
                         childAge = childAge + 1;
                     }
 
