@@ -74,14 +74,17 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         /// <summary>
         /// Counts the years a cash sum lasts when expenses are taken out at the start of each year,
         /// then interest is added and expenses grow by inflation. If cashProvision is zero or less
-        /// it returns 0. The loop only ends when the balance drops to zero or below, so if interest
-        /// keeps pace with expenses it never ends.
+        /// it returns 0. A sum that never runs out gives int.MaxValue: there are no expenses, or
+        /// interest above inflation and a sum no smaller than all the future expenses discounted
+        /// at it, expenses * (100 + intrRate) / (intrRate - inflRate).
         /// </summary>
         public int CalcSustainableYears(long cashProvision, long familyExpenses, double intrRate, double inflRate)
         {
 	        int sustainableYr = 0; 
             long clBal, opBal=cashProvision;	        
             
+            if (opBal > 0 && (familyExpenses == 0 || (intrRate > inflRate && opBal * (intrRate - inflRate) >= familyExpenses * (100 + intrRate))))
+                return int.MaxValue;
             while(opBal>0)
 	        {
 		        sustainableYr++;
@@ -97,7 +100,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
         /// <summary>
         /// Finds the smallest sum, rounded up to a multiple of 50000, that covers noOfWorkingYrs of
-        /// inflating expenses. It works in two passes: a coarse 10% step and then a fine 1% step.
+        /// inflating expenses. It works in two passes: a coarse 10% step and then a fine 1% step,
+        /// each at least 1, so that small sums still grow.
         /// </summary>
         public long CalcReqCashProvision(long familyExpenses, int noOfWorkingYrs, double intrRate, double inflRate)
         {
@@ -129,7 +133,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     // need, opBal stays equal to cashProvision and the fine pass checks just that
                     // value.
                     opBal = cashProvision;
-			        cashProvision+=Convert.ToInt64((cashProvision*0.1));
+			        cashProvision+=Math.Max(1, Convert.ToInt64((cashProvision*0.1)));
 		        }
 		        else
 			        break;
@@ -148,7 +152,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 			        tempreqExpn+=Convert.ToInt64((tempreqExpn*(inflRate/100)));
 		        }
 		        if(clBal<0)			
-			        opBal+=Convert.ToInt64(opBal*0.01);
+			        opBal+=Math.Max(1, Convert.ToInt64(opBal*0.01));
 		        else
 			        break;
 	        }

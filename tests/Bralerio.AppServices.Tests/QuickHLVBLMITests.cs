@@ -25,5 +25,21 @@ namespace Bralerio.AppServices.Tests
             Assert.Equal(3, whatIf.Rows.Count);
             Assert.Equal(-48675L, whatIf.Rows[2]["NetCB"]);
         }
+
+        [Fact]
+        public void SmallExpensesAndSumsThatNeverRunOutEnd()
+        {
+            // Expenses of 5 a year need the least provision there is, one multiple of 50000.
+            DataMembers members = new QuickHLVBLMI().ProcessData(TestDatabase.Parameters(
+                "PresentAge", 45, "RetirementAge", 60, "FamilyExpenses", 5, "InterestRate", 8, "InflationRate", 6,
+                "HasSubReport", false, "CashProvision", 0));
+            Assert.Equal(50000L, members[0].DataSource.Tables["REQuickHLVData"].Rows[0]["OpBal"]);
+            QuickHLVBLMI quickHLV = new QuickHLVBLMI();
+            Assert.Equal(3, quickHLV.CalcSustainableYears(300000, 100000, 0, 0));
+            // No expenses, or interest that pays the growing expenses for ever: the sum never runs out.
+            Assert.Equal(int.MaxValue, quickHLV.CalcSustainableYears(1000000, 0, 8, 6));
+            Assert.Equal(int.MaxValue, quickHLV.CalcSustainableYears(1000000, 10000, 8, 6));
+            Assert.Equal(0, quickHLV.CalcSustainableYears(0, 0, 8, 6));
+        }
     }
 }
