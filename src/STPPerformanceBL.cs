@@ -1003,7 +1003,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     else
                     {
-                        // A weekly plan steps a week, even on a first pass that steps other plans a month.
+                        // A weekly plan steps a week, even on a first pass that steps other plans
+                        // a month.
                         if (frequency == 'W') startDate = startDate.AddDays(7); else startDate = startDate.AddMonths(monthsCount);
 
                     }
@@ -1328,7 +1329,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     else
                     {
-                        // A weekly plan steps a week, even on a first pass that steps other plans a month.
+                        // A weekly plan steps a week, even on a first pass that steps other plans
+                        // a month.
                         if (frequency == 'W') startDate = startDate.AddDays(7); else startDate = startDate.AddMonths(monthsCount);
 
                     }
