@@ -165,9 +165,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             latestNAVDataset = processReportData.ProcessReportData(latestNAV1);
 
                             // If the latest NAV query returns nothing, NAV and NAVDate stay empty,
-                            // the holding is valued at 0 and the closing flow is dated today.
+                            // and the holding is valued at 0, a closing flow that XIRR leaves out.
                             latestNAV = 0;
-                            tdate = DateTime.Today;
+                            tdate = new DateTime();
                             if (latestNAVDataset.Tables["LatestNAVTable"].Rows.Count > 0)
                             {
                                 latestNAV = System.Convert.ToDecimal(latestNAVDataset.Tables["LatestNAVTable"].Rows[0][0]);
