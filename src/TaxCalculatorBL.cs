@@ -59,7 +59,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 // HRA exemption is the smallest of HRA received, rent above 10% of basic, and 50%
                 // (metro) or 40% of basic. Example: basic 200000, rent 60000, HRA 50000, metro:
                 // term1 = 40000, term2 = 100000, so 40000.
-                if ((basicSalary * 0.1) >= (double)actualRent)
+                if ((basicSalary * 0.1) >= actualRent)
                 {
                     term1 = 0;
                 }
@@ -67,14 +67,14 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 {
                    // Done in double; the result is rounded to whole units only when written to the
                    // report.
-                   term1 = (double)actualRent - (basicSalary * 0.1);
+                   term1 = actualRent - (basicSalary * 0.1);
                 }
-                term2 = (location == METRO_CITIES) ? (double)basicSalary * 0.5 : (double)basicSalary * 0.4;
-                if ((double)hra <= term1 && (double)hra <= term2)
+                term2 = (location == METRO_CITIES) ? basicSalary * 0.5 : basicSalary * 0.4;
+                if (hra <= term1 && hra <= term2)
                 {
                     minOfHRA = hra;
                 }
-                else if((double)hra > term1 && term1 < term2)
+                else if(hra > term1 && term1 < term2)
                 {
                     minOfHRA = term1;
                 }
@@ -160,9 +160,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
             try
             {
-                FieldDefinition fieldDefinition = new FieldDefinition(ReportObjectType.MainReport, "MainReport", ReportFieldType.ObjectField, parameterName, parameterValue);                
-                report.ReportFieldDefinitions.Add(fieldDefinition);
-                fieldDefinition = null;
+                report.ReportFieldDefinitions.Add(new FieldDefinition(ReportObjectType.MainReport, "MainReport", ReportFieldType.ObjectField, parameterName, parameterValue));
             }
             catch
             {
