@@ -39,12 +39,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             System.Data.DataSet navDataSet = null;
             System.Data.DataSet dividendDataSet = null;
             System.Data.DataSet InceptionDateDataSet = null;
-            System.DateTime startDate = new DateTime(), tdate = new DateTime(), idate = new DateTime(), dividendDate;
+            System.DateTime startDate = new DateTime(), latestNAVDate = new DateTime(), inceptionDate = new DateTime(), dividendDate;
             decimal installmentAmount = 0.0M, unitsPerInstallment = 0.0M, latestNAV = 0.0M, presentValue = 0.0M, absoluteReturn = 0.0M;
-            decimal totalInvested = 0.0M, totalUnitsAccumulated = 0.0M, totalDividendAmount = 0.0M, averagePrice = 0.0M, averageCost = 0.0M;
-            decimal XIRR = 0.0M, totalAverageCost = 0.0M;
+            decimal totalInvested = 0.0M, totalUnitsAccumulated = 0.0M, totalDividendAmount = 0.0M, averagePrice = 0.0M, sumOfUnits = 0.0M;
+            decimal XIRR = 0.0M;
             int period = 0;
-            byte j = 0;
+            byte recordNumber = 0;
             string basis = "";
             Bralerio.Shared.Report.IProcessReportData processReportData = null;
             Bralerio.Shared.Report.DataMembers dataMembers = null;
@@ -95,18 +95,18 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         #region Inception Date
                         // One inception lookup per fund per period. The same fund is queried again
                         // for every period.
-                        Bralerio.Shared.Report.ProcessParameters inceptionDate = new Bralerio.Shared.Report.ProcessParameters();
-                        inceptionDate.Add(new Bralerio.Shared.Report.ProcessParameter("FundID", dr["FundID"]));
-                        inceptionDate.Add(new Bralerio.Shared.Report.ProcessParameter("Type", INCEPTION_DATE));
-                        InceptionDateDataSet = processReportData.ProcessReportData(inceptionDate);
+                        Bralerio.Shared.Report.ProcessParameters inceptionDateParameters = new Bralerio.Shared.Report.ProcessParameters();
+                        inceptionDateParameters.Add(new Bralerio.Shared.Report.ProcessParameter("FundID", dr["FundID"]));
+                        inceptionDateParameters.Add(new Bralerio.Shared.Report.ProcessParameter("Type", INCEPTION_DATE));
+                        InceptionDateDataSet = processReportData.ProcessReportData(inceptionDateParameters);
 
                         // 1900-01-01 marks "no inception date found" and is checked again below to
                         // skip the since-inception period and unpriced funds.
-                        idate = new DateTime(1900, 1, 1);//dummy date initializing
+                        inceptionDate = new DateTime(1900, 1, 1);//dummy date initializing
 
                         if (InceptionDateDataSet.Tables["InceptionDateTable"].Rows.Count > 0)
                         {
-                            idate = System.Convert.ToDateTime(InceptionDateDataSet.Tables["InceptionDateTable"].Rows[0][0]);
+                            inceptionDate = System.Convert.ToDateTime(InceptionDateDataSet.Tables["InceptionDateTable"].Rows[0][0]);
                         }
                         #endregion
 
@@ -135,13 +135,13 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         }
                         else if (archivePeriod == 3)
                         {
-                            if (idate != new DateTime(1900, 1, 1))
+                            if (inceptionDate != new DateTime(1900, 1, 1))
                             {
-                                row["InceptionDate"] = startDate = idate;
+                                row["InceptionDate"] = startDate = inceptionDate;
                                 // Months between inception and today, ignoring days. For inception
                                 // in month 7 of one year and today in month 3 five years later,
                                 // 5*12 + (3-7) = 56 monthly instalments.
-                                period = System.Convert.ToInt32(((DateTime.Today.Year - startDate.Year) * 12) + (DateTime.Today.Month - startDate.Month));
+                                period = ((DateTime.Today.Year - startDate.Year) * 12) + (DateTime.Today.Month - startDate.Month);
                                 row["Period"] = 6;
                             }
                             else
@@ -154,49 +154,49 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         // A fund is only priced for a window that starts on or after its inception
                         // and only when an inception date was found. Otherwise no row is added, so
                         // that fund has no entry for this period.
-                        if (idate != new DateTime(1900, 1, 1) && startDate >= idate)
+                        if (inceptionDate != new DateTime(1900, 1, 1) && startDate >= inceptionDate)
                         {
                             #region Latest NAV
                             // The latest NAV supplies both the price for valuing the holding and
                             // the date of the closing cash flow.
-                            Bralerio.Shared.Report.ProcessParameters latestNAV1 = new Bralerio.Shared.Report.ProcessParameters();
-                            latestNAV1.Add(new Bralerio.Shared.Report.ProcessParameter("FundID", dr["FundID"]));
-                            latestNAV1.Add(new Bralerio.Shared.Report.ProcessParameter("Type", LATEST_NAV));
-                            latestNAVDataset = processReportData.ProcessReportData(latestNAV1);
+                            Bralerio.Shared.Report.ProcessParameters latestNAVParameters = new Bralerio.Shared.Report.ProcessParameters();
+                            latestNAVParameters.Add(new Bralerio.Shared.Report.ProcessParameter("FundID", dr["FundID"]));
+                            latestNAVParameters.Add(new Bralerio.Shared.Report.ProcessParameter("Type", LATEST_NAV));
+                            latestNAVDataset = processReportData.ProcessReportData(latestNAVParameters);
 
                             // If the latest NAV query returns nothing, NAV and NAVDate stay empty,
                             // and the holding is valued at 0, a closing flow that XIRR leaves out.
                             latestNAV = 0;
-                            tdate = new DateTime();
+                            latestNAVDate = new DateTime();
                             if (latestNAVDataset.Tables["LatestNAVTable"].Rows.Count > 0)
                             {
                                 latestNAV = System.Convert.ToDecimal(latestNAVDataset.Tables["LatestNAVTable"].Rows[0][0]);
-                                tdate = System.Convert.ToDateTime(latestNAVDataset.Tables["LatestNAVTable"].Rows[0][1]);
+                                latestNAVDate = System.Convert.ToDateTime(latestNAVDataset.Tables["LatestNAVTable"].Rows[0][1]);
                                 row["NAV"] = latestNAV;
-                                row["NAVDate"] = tdate;
+                                row["NAVDate"] = latestNAVDate;
                             }
                             #endregion
 
                             for (int i = 0; i < period; i++)
                             {
                                 #region NAV retrival for each installment date
-                                Bralerio.Shared.Report.ProcessParameters nav = new Bralerio.Shared.Report.ProcessParameters();
-                                nav.Add(new Bralerio.Shared.Report.ProcessParameter("FundID", dr["FundID"]));
-                                nav.Add(new Bralerio.Shared.Report.ProcessParameter("StartDate", startDate));
-                                nav.Add(new Bralerio.Shared.Report.ProcessParameter("Type", NAV));
-                                navDataSet = processReportData.ProcessReportData(nav);
+                                Bralerio.Shared.Report.ProcessParameters navParameters = new Bralerio.Shared.Report.ProcessParameters();
+                                navParameters.Add(new Bralerio.Shared.Report.ProcessParameter("FundID", dr["FundID"]));
+                                navParameters.Add(new Bralerio.Shared.Report.ProcessParameter("StartDate", startDate));
+                                navParameters.Add(new Bralerio.Shared.Report.ProcessParameter("Type", NAV));
+                                navDataSet = processReportData.ProcessReportData(navParameters);
 
                                 // If no NAV row is returned for this date, no units are bought
                                 // this month.
                                 unitsPerInstallment = 0;
                                 if (navDataSet.Tables["NAVTable"].Rows.Count > 0)
                                 {
-                                    decimal netassertvalue = System.Convert.ToDecimal(navDataSet.Tables["NAVTable"].Rows[0][0]);
+                                    decimal netAssetValue = System.Convert.ToDecimal(navDataSet.Tables["NAVTable"].Rows[0][0]);
                                     // A zero NAV buys no units, so the instalment is still counted
                                     // as invested but adds no holding. With an instalment of 1000
                                     // and a NAV of 25, the instalment buys 40 units.
-                                    if (netassertvalue != 0)
-                                        unitsPerInstallment = installmentAmount / netassertvalue;
+                                    if (netAssetValue != 0)
+                                        unitsPerInstallment = installmentAmount / netAssetValue;
                                     else
                                         unitsPerInstallment = 0;
 
@@ -205,9 +205,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 #endregion
 
                                 #region Dividend retrival for each installment period
-                                Bralerio.Shared.Report.ProcessParameters dividend = new Bralerio.Shared.Report.ProcessParameters();
-                                dividend.Add(new Bralerio.Shared.Report.ProcessParameter("FundID", dr["FundID"]));
-                                dividend.Add(new Bralerio.Shared.Report.ProcessParameter("DateFrom", startDate));
+                                Bralerio.Shared.Report.ProcessParameters dividendParameters = new Bralerio.Shared.Report.ProcessParameters();
+                                dividendParameters.Add(new Bralerio.Shared.Report.ProcessParameter("FundID", dr["FundID"]));
+                                dividendParameters.Add(new Bralerio.Shared.Report.ProcessParameter("DateFrom", startDate));
 
                                 // Each instalment collects dividends from its own date up to the
                                 // day before the next instalment. For example, an instalment dated
@@ -215,35 +215,35 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 // instalment only covers its own date.
                                 if (i != period - 1)
                                 {
-                                    dividend.Add(new Bralerio.Shared.Report.ProcessParameter("DateTo", startDate.AddMonths(1).AddDays(-1)));
+                                    dividendParameters.Add(new Bralerio.Shared.Report.ProcessParameter("DateTo", startDate.AddMonths(1).AddDays(-1)));
                                 }
                                 else if (i == period - 1)
                                 {
-                                    dividend.Add(new Bralerio.Shared.Report.ProcessParameter("DateTo", startDate));
+                                    dividendParameters.Add(new Bralerio.Shared.Report.ProcessParameter("DateTo", startDate));
                                 }
-                                dividend.Add(new Bralerio.Shared.Report.ProcessParameter("Type", DIVIDEND));
-                                dividendDataSet = processReportData.ProcessReportData(dividend);
+                                dividendParameters.Add(new Bralerio.Shared.Report.ProcessParameter("Type", DIVIDEND));
+                                dividendDataSet = processReportData.ProcessReportData(dividendParameters);
 
                                 if (dividendDataSet.Tables["DividendTable"].Rows.Count > 0)
                                 {
-                                    foreach (System.Data.DataRow row1 in dividendDataSet.Tables["DividendTable"].Rows)
+                                    foreach (System.Data.DataRow dividendRow in dividendDataSet.Tables["DividendTable"].Rows)
                                     {
-                                        if (row1["DiviAmou"] != System.DBNull.Value && System.Convert.ToDecimal(row1["DiviAmou"]) != 0)
+                                        if (dividendRow["DiviAmou"] != System.DBNull.Value && System.Convert.ToDecimal(dividendRow["DiviAmou"]) != 0)
                                         {
                                             // The dividend per unit is applied to all units held
                                             // so far, including this month's purchase, because
                                             // totalUnitsAccumulated is updated above before
                                             // dividends are read.
-                                            decimal dividendAmount = System.Convert.ToDecimal(row1["DiviAmou"]) * totalUnitsAccumulated;
+                                            decimal dividendAmount = System.Convert.ToDecimal(dividendRow["DiviAmou"]) * totalUnitsAccumulated;
                                             totalDividendAmount = totalDividendAmount + dividendAmount;
-                                            dividendDate = System.Convert.ToDateTime(row1["RecoDate"]);
+                                            dividendDate = System.Convert.ToDateTime(dividendRow["RecoDate"]);
                                             xirrValues.Add(new Bralerio.Shared.XIRRValue(dividendDate, System.Convert.ToDouble(dividendAmount)));
                                         }
                                     }
                                 }
                                 #endregion
 
-                                dividend.Clear();
+                                dividendParameters.Clear();
                                 // Cash flows for XIRR: each instalment is negative (money paid
                                 // in), dividends are positive on their record dates, and the final
                                 // holding value is added after the loop as a positive flow on the
@@ -251,12 +251,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 xirrValues.Add(new Bralerio.Shared.XIRRValue(startDate, System.Convert.ToDouble(installmentAmount * -1)));
                                 totalInvested = totalInvested + installmentAmount;
 
-                                // averageCost keeps a running sum of units per instalment, and
+                                // sumOfUnits keeps a running sum of units per instalment, and
                                 // averagePrice is total invested divided by that sum.
-                                totalAverageCost = averageCost;
-                                averageCost = totalAverageCost + unitsPerInstallment;
-                                if (averageCost != 0)
-                                    averagePrice = totalInvested / averageCost;
+                                sumOfUnits = sumOfUnits + unitsPerInstallment;
+                                if (sumOfUnits != 0)
+                                    averagePrice = totalInvested / sumOfUnits;
                                 else
                                     averagePrice = 0;
 
@@ -265,20 +264,20 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 // moves to the 30th or earlier and stays there.
                                 startDate = startDate.AddMonths(1);
 
-                                nav = null;
-                                dividend = null;
+                                navParameters = null;
+                                dividendParameters = null;
                             }
-                            // j is never reset, so RecordNumber numbers rows across all periods
+                            // recordNumber is never reset, so RecordNumber numbers rows across all periods
                             // and funds in the order they are added. It is a byte, so it holds 0
                             // to 255.
-                            j++;
+                            recordNumber++;
                             presentValue = totalUnitsAccumulated * latestNAV;
                             // The closing value is dated at the latest NAV date, so the XIRR
                             // horizon ends there rather than today.
-                            xirrValues.Add(new Bralerio.Shared.XIRRValue(tdate, System.Convert.ToDouble(presentValue)));
+                            xirrValues.Add(new Bralerio.Shared.XIRRValue(latestNAVDate, System.Convert.ToDouble(presentValue)));
 
                             #region Set data to row
-                            row["RecordNumber"] = j;
+                            row["RecordNumber"] = recordNumber;
                             row["TotalInvested"] = totalInvested;
                             row["UnitsAccumulated"] = totalUnitsAccumulated;
                             row["AveragePrice"] = averagePrice;
@@ -311,7 +310,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             // that were priced.
                             totalUnitsAccumulated = 0;
                             totalInvested = 0;
-                            averageCost = 0;
+                            sumOfUnits = 0;
                             period = 0;
                             presentValue = 0;
                             totalDividendAmount = 0;
@@ -321,8 +320,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                             latestNAVDataset = null;
                             dividendDataSet = null;
-                            latestNAV1 = null;
-                            inceptionDate = null;
+                            latestNAVParameters = null;
+                            inceptionDateParameters = null;
                             // The XIRR flows are cleared for the same reason; they must hold one
                             // fund's flows only.
                             xirrValues.Clear();
