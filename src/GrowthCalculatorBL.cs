@@ -65,7 +65,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         public DataMembers ProcessData(ProcessParameters processParameters)
         {
             DataSet ds = null;
-            DataTable musTable = null;
+            DataTable selectedFundTable = null;
             DataSet dataSet = null;
             DataSet dataSetInception = null;
             DataSet dsDiv = null;
@@ -73,9 +73,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
             DateTime navDate = new DateTime();
 
-            DateTime newDate = new DateTime();
+            DateTime startDate = new DateTime();
             DateTime recordDate;
-            DateTime prevNavDate = new DateTime();
+            DateTime inceptionDate = new DateTime();
 
             decimal investmentAmount = 0;
             decimal numberOfUnits = decimal.Zero;
@@ -89,10 +89,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
             int noOfMonths = 0;
 
-            byte divPlan_Cnt = 0;
+            byte recordNumber = 0;
 
             string Basis = "";
-            decimal tempCalc = 0;
 
 
 
@@ -106,8 +105,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DataSet FactorData = null;
 
             DataTable newDataTable = null;
-            char FundODivi = ' ';
-            decimal NAVAdjustCompare = 0;
+            char fundOption = ' ';
+            decimal purchaseNAV = 0;
             string strFromDate = "";
             string strToDate = "";
             try
@@ -120,7 +119,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 xirrValues = new XIRRValues();
                 fin = new Financial();
                 recordDate = new DateTime();
-                prevNavDate = new DateTime();
+                inceptionDate = new DateTime();
 
                 newDataTable = new DataTable("REComparativeSIPTable");
                 newDataTable.Columns.Add("AMC", typeof(string));
@@ -140,7 +139,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 newDataTable.Columns.Add("FromDate", typeof(DateTime));
                 newDataTable.Columns.Add("ToDate", typeof(DateTime));
 
-                musTable = (DataTable)processParameters.Item("SelectedFundTable").Value;
+                selectedFundTable = (DataTable)processParameters.Item("SelectedFundTable").Value;
                 investmentAmount = Convert.ToDecimal(processParameters.Item("InvestmentAmount").Value);
                 Basis = Convert.ToString(processParameters.Item("Basis").Value);
                 if (processParameters.Item("FromDate") != null)
@@ -157,59 +156,59 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         break;
             
 
-                    foreach (DataRow _dataRow in musTable.Rows)
+                    foreach (DataRow _dataRow in selectedFundTable.Rows)
                     {
                         bool isFromDate = false;
                         bool isNAVAvl = false;
                         DataRow newDataRow = newDataTable.NewRow();
-                        ProcessParameters processParameters1 = new ProcessParameters();
-                        processParameters1.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
-                        processParameters1.Add(new ProcessParameter("Type", INCEPTION_DATE));
+                        ProcessParameters inceptionDateParameters = new ProcessParameters();
+                        inceptionDateParameters.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
+                        inceptionDateParameters.Add(new ProcessParameter("Type", INCEPTION_DATE));
 
 
-                        dataSetInception = processReportData.ProcessReportData(processParameters1);
+                        dataSetInception = processReportData.ProcessReportData(inceptionDateParameters);
                         // 1900-01-01 is the sentinel for "no inception date found". It is tested
                         // again below to skip inception rows and to skip funds with no known
                         // start.
-                        prevNavDate = new DateTime(1900, 1, 1);
+                        inceptionDate = new DateTime(1900, 1, 1);
                         if (dataSetInception.Tables["InceptionDateTable"].Rows.Count > 0)
                         {
-                            prevNavDate = Convert.ToDateTime(dataSetInception.Tables["InceptionDateTable"].Rows[0][0]);
-                            // FundODivi is only set when an inception row exists, so a fund
+                            inceptionDate = Convert.ToDateTime(dataSetInception.Tables["InceptionDateTable"].Rows[0][0]);
+                            // fundOption is only set when an inception row exists, so a fund
                             // without one keeps the option letter of the previous fund in the
                             // loop.
-                            FundODivi = Convert.ToChar(dataSetInception.Tables["InceptionDateTable"].Rows[0][1]);
+                            fundOption = Convert.ToChar(dataSetInception.Tables["InceptionDateTable"].Rows[0][1]);
                         }
 
                         if (i == 0)
                         {
                             noOfMonths = 12;
-                            newDate = DateTime.Today.AddYears(-1);
+                            startDate = DateTime.Today.AddYears(-1);
                             newDataRow["Period"] = 1;
                         }
                         else if (i == 1)
                         {
                             noOfMonths = 36;
-                            newDate = DateTime.Today.AddYears(-3);
+                            startDate = DateTime.Today.AddYears(-3);
 
                             newDataRow["Period"] = 3;
                         }
                         else if (i == 2)
                         {
                             noOfMonths = 60;
-                            newDate = DateTime.Today.AddYears(-5);
+                            startDate = DateTime.Today.AddYears(-5);
                             newDataRow["Period"] = 5;
                         }
                         else if (i == 3)
                         {
-                            if (prevNavDate != new DateTime(1900, 1, 1))
+                            if (inceptionDate != new DateTime(1900, 1, 1))
                             {
-                                newDate = prevNavDate;
-                                newDataRow["InceptionDate"] = newDate;
+                                startDate = inceptionDate;
+                                newDataRow["InceptionDate"] = startDate;
                                 // Whole calendar months from inception to today, ignoring days.
                                 // For example, inception 2015-11-20 with today 2018-02-05 gives
                                 // 3*12 + 2 - 11 = 27. This only bounds the dividend window.
-                                noOfMonths = ((DateTime.Today.Year - newDate.Year) * 12) + DateTime.Today.Month - newDate.Month;
+                                noOfMonths = ((DateTime.Today.Year - startDate.Year) * 12) + DateTime.Today.Month - startDate.Month;
                                 newDataRow["Period"] = 6;
                             }
                             else
@@ -226,7 +225,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             if (strFromDate != null || strFromDate != "")
                                 noOfMonths = ((DateTime.Today.Year - Convert.ToDateTime(strFromDate).Year) * 12) + DateTime.Today.Month - Convert.ToDateTime(strFromDate).Month;
 
-                            newDate = Convert.ToDateTime(strFromDate);
+                            startDate = Convert.ToDateTime(strFromDate);
                             // Period is a byte column, so the string "7" is converted when stored.
                             // Period codes are 1, 3, 5, 6 (inception) and 7 (custom range).
                             newDataRow["Period"] = "7";
@@ -242,16 +241,16 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         // Rows are produced only when the start date is on or after inception. A
                         // period longer than the fund's life is skipped for that fund and writes
                         // no row.
-                        if (prevNavDate != new DateTime(1900, 1, 1) && newDate >= prevNavDate)
+                        if (inceptionDate != new DateTime(1900, 1, 1) && startDate >= inceptionDate)
                         {
                             // Note: DivRecodate is not considered for Factoring for now.
                             if (isFromDate == true)
                             {
-                                ProcessParameters processParameters2 = new ProcessParameters();
-                                processParameters2.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
-                                processParameters2.Add(new ProcessParameter("StartDate", Convert.ToDateTime(strToDate)));
-                                processParameters2.Add(new ProcessParameter("Type", NAV));
-                                dataSet = processReportData.ProcessReportData(processParameters2);
+                                ProcessParameters toDateNAVParameters = new ProcessParameters();
+                                toDateNAVParameters.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
+                                toDateNAVParameters.Add(new ProcessParameter("StartDate", Convert.ToDateTime(strToDate)));
+                                toDateNAVParameters.Add(new ProcessParameter("Type", NAV));
+                                dataSet = processReportData.ProcessReportData(toDateNAVParameters);
                                 if (dataSet.Tables["NAVTable"].Rows.Count > 0)
                                 {
                                     isNAVAvl = true;
@@ -272,10 +271,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             // unadded.
                             if ((i != 4) || (isNAVAvl == false))
                             {
-                            ProcessParameters processParameters3 = new ProcessParameters();
-                            processParameters3.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
-                            processParameters3.Add(new ProcessParameter("Type", LATEST_NAV));
-                            dataSet = processReportData.ProcessReportData(processParameters3);
+                            ProcessParameters latestNAVParameters = new ProcessParameters();
+                            latestNAVParameters.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
+                            latestNAVParameters.Add(new ProcessParameter("Type", LATEST_NAV));
+                            dataSet = processReportData.ProcessReportData(latestNAVParameters);
                             navDate = new DateTime();
                             if (dataSet.Tables["LatestNAVTable"].Rows.Count > 0)
                             {
@@ -294,19 +293,19 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             }
                             }
 
-                            ProcessParameters processParameters4 = new ProcessParameters();
-                            processParameters4.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
-                            processParameters4.Add(new ProcessParameter("StartDate", newDate));
-                            processParameters4.Add(new ProcessParameter("Type", NAV));
-                            dataSet = processReportData.ProcessReportData(processParameters4);
+                            ProcessParameters navParameters = new ProcessParameters();
+                            navParameters.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
+                            navParameters.Add(new ProcessParameter("StartDate", startDate));
+                            navParameters.Add(new ProcessParameter("Type", NAV));
+                            dataSet = processReportData.ProcessReportData(navParameters);
 
 
                             if (dataSet.Tables["NAVTable"].Rows.Count > 0)
                             {
-                                // NAVAdjustCompare is the purchase NAV on the start date. When no
+                                // purchaseNAV is the purchase NAV on the start date. When no
                                 // purchase NAV row is found, units and present value keep the
                                 // previous fund's values.
-                                NAVAdjustCompare = Convert.ToDecimal(dataSet.Tables["NAVTable"].Rows[0][0]);
+                                purchaseNAV = Convert.ToDecimal(dataSet.Tables["NAVTable"].Rows[0][0]);
 
                                 if (Convert.ToString(_dataRow["FundID"]) == (Convert.ToString(HDFC_Prudence_G)) 
                                     || Convert.ToString(_dataRow["FundID"]) == (Convert.ToString(HDFC_TaxServer_G)) 
@@ -315,22 +314,22 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                     || Convert.ToString(_dataRow["FundID"]) == (Convert.ToString(HDFC_Children_Gift_Saving_G))
                                     )
                                 {
-                                    ProcessParameters processParameter6 = new ProcessParameters();
-                                    processParameter6.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
+                                    ProcessParameters factorParameters = new ProcessParameters();
+                                    factorParameters.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
 
-                                    processParameter6.Add(new ProcessParameter("StartDate", newDate));
-                                    processParameter6.Add(new ProcessParameter("Type", Factor));
-                                    FactorData = processReportData.ProcessReportData(processParameter6);
+                                    factorParameters.Add(new ProcessParameter("StartDate", startDate));
+                                    factorParameters.Add(new ProcessParameter("Type", Factor));
+                                    FactorData = processReportData.ProcessReportData(factorParameters);
                                     if (FactorData != null && FactorData.Tables.Count > 0 && FactorData.Tables["FactorDateTable"].Rows.Count > 0)
                                     {
                                         factorPercentage = Convert.ToDecimal(FactorData.Tables["FactorDateTable"].Rows[0][0]);
-                                        if (NAVAdjustCompare != decimal.Zero)
+                                        if (purchaseNAV != decimal.Zero)
                                         {
                                             // Both prices are scaled by the same factor. For
                                             // example, investment 10000, NAV 50 and factor 2 give
                                             // 100 units, and a current NAV of 80 becomes 160, so
                                             // the value is 16000.
-                                            numberOfUnits = investmentAmount / (NAVAdjustCompare * factorPercentage);
+                                            numberOfUnits = investmentAmount / (purchaseNAV * factorPercentage);
                                             fund_price = fund_price * factorPercentage;
                                         }
                                         else
@@ -340,10 +339,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                     }
                                     else
                                     {
-                                        factorPercentage = Convert.ToDecimal(1);
-                                        if (NAVAdjustCompare != decimal.Zero)
+                                        factorPercentage = 1;
+                                        if (purchaseNAV != decimal.Zero)
                                         {
-                                            numberOfUnits = investmentAmount / (NAVAdjustCompare * factorPercentage);
+                                            numberOfUnits = investmentAmount / (purchaseNAV * factorPercentage);
                                             fund_price = fund_price * factorPercentage;
                                         }
                                         else
@@ -361,9 +360,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 }
                                 else
                                 {
-                                    if (NAVAdjustCompare != decimal.Zero)
+                                    if (purchaseNAV != decimal.Zero)
                                     {
-                                        numberOfUnits = investmentAmount / NAVAdjustCompare;
+                                        numberOfUnits = investmentAmount / purchaseNAV;
                                     }
                                     else
                                     {
@@ -379,17 +378,17 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             // XIRR cash flows are the investment as an outflow on the start date,
                             // each dividend as an inflow on its record date, and the present value
                             // on the NAV date.
-                            xirrValues.Add(new XIRRValue(newDate, Convert.ToDouble(investmentAmount * -1)));
-                            if (FundODivi == FUND_OPTION_DIVIDEND)
+                            xirrValues.Add(new XIRRValue(startDate, Convert.ToDouble(investmentAmount * -1)));
+                            if (fundOption == FUND_OPTION_DIVIDEND)
                             {
-                            ProcessParameters processParameters5 = new ProcessParameters();
-                            processParameters5.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
-                            processParameters5.Add(new ProcessParameter("DateFrom", newDate));
+                            ProcessParameters dividendParameters = new ProcessParameters();
+                            dividendParameters.Add(new ProcessParameter("FundID", _dataRow["FundID"]));
+                            dividendParameters.Add(new ProcessParameter("DateFrom", startDate));
                             // The dividend window runs from the start date forward by noOfMonths,
                             // or to ToDate for a custom range, where the holding is valued.
-                            processParameters5.Add(new ProcessParameter("DateTo", isFromDate ? Convert.ToDateTime(strToDate) : newDate.AddMonths(noOfMonths)));
-                            processParameters5.Add(new ProcessParameter("Type", DIVIDEND));
-                            dsDiv = processReportData.ProcessReportData(processParameters5);
+                            dividendParameters.Add(new ProcessParameter("DateTo", isFromDate ? Convert.ToDateTime(strToDate) : startDate.AddMonths(noOfMonths)));
+                            dividendParameters.Add(new ProcessParameter("Type", DIVIDEND));
+                            dsDiv = processReportData.ProcessReportData(dividendParameters);
                             if (dsDiv.Tables["DividendTable"].Rows.Count > 0)
                             {
                                 foreach (DataRow row in dsDiv.Tables["DividendTable"].Rows)
@@ -406,20 +405,19 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                     }
                                 }
                             }
-                            processParameters5.Clear();
-                            processParameters5 = null;
+                            dividendParameters.Clear();
+                            dividendParameters = null;
                             }
 
-                            tempCalc = investmentAmount;
-                            processParameters4 = null;
-                            // divPlan_Cnt counts emitted rows across all passes. Being a byte, it
+                            navParameters = null;
+                            // recordNumber counts emitted rows across all passes. Being a byte, it
                             // wraps past 255.
-                            divPlan_Cnt++;
+                            recordNumber++;
                             xirrValues.Add(new XIRRValue(navDate, Convert.ToDouble(presentValue)));
 
                             if (newDataRow != null)
                             {
-                                newDataRow["RecordNumber"] = divPlan_Cnt;
+                                newDataRow["RecordNumber"] = recordNumber;
                                 newDataRow["UnitsAccumulated"] = unitsAccumulated;
                                 newDataRow["PresentValue"] = presentValue;
                                 newDataRow["DividendPaid"] = totalValue;
@@ -428,7 +426,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 // 10000 growing to 12000 with 500 in dividends gives (12000 + 500
                                 // - 10000) / 10000 * 100 = 25. A zero investment throws a
                                 // divide-by-zero here.
-                                absoluteReturnPercentage = ((presentValue + totalValue - tempCalc) / tempCalc) * 100;
+                                absoluteReturnPercentage = ((presentValue + totalValue - investmentAmount) / investmentAmount) * 100;
                                 if (Basis == "XIRR")
                                 {
                                     newDataRow["XIRR-AbsoluteReturn"] = xirrvalue;
@@ -445,7 +443,6 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             // from zero. xirrValues is also cleared, because it is shared across
                             // iterations.
                             unitsAccumulated = decimal.Zero;
-                            tempCalc = decimal.Zero;
                             fund_price = decimal.Zero;
                             noOfMonths = 0;
                             presentValue = decimal.Zero;
@@ -455,7 +452,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                             dataSet = null;
                             dsDiv = null;
-                            processParameters1 = null;
+                            inceptionDateParameters = null;
                             xirrValues.Clear();
                         }
                     }
