@@ -91,7 +91,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DataMembers dataMembers = new DataMembers();
             DataMember dataMember = new DataMember();
             Financial objFinancial = null;
-            ProcessParameters prams = null;
+            ProcessParameters parameters = null;
             DataSet dataSet = null;
             DataTable fundOption = null;
 
@@ -178,19 +178,19 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     throw new Bralerio.AppServices.Exception.Exception("Unknown FREQUENCY " + frequency);
                 }
 
-                prams = new ProcessParameters();
+                parameters = new ProcessParameters();
 
-                prams.Add(new ProcessParameter("FUNDID", fundID));
-                prams.Add(new ProcessParameter("TYPE", LATESTNAV));
+                parameters.Add(new ProcessParameter("FUNDID", fundID));
+                parameters.Add(new ProcessParameter("TYPE", LATESTNAV));
 
-                dataSet = iProcessReportData.ProcessReportData(prams);
+                dataSet = iProcessReportData.ProcessReportData(parameters);
                 latestNAVTable = dataSet.Tables["LatestNAVTable"];
 
 
-                if (latestNAVTable.Rows.Count > 0 && latestNAVTable.Rows[0][0] != DBNull.Value)
+                if (latestNAVTable.Rows.Count > 0 && latestNAVTable.Rows[0][LATEST_NAV] != DBNull.Value)
                 {
-                    latestNAV = Convert.ToDecimal(latestNAVTable.Rows[0][0]);
-                    latestNAVDate = Convert.ToDateTime(latestNAVTable.Rows[0][1]);
+                    latestNAV = Convert.ToDecimal(latestNAVTable.Rows[0][LATEST_NAV]);
+                    latestNAVDate = Convert.ToDateTime(latestNAVTable.Rows[0][LATEST_NAVDATE]);
                 }
 
                 xirrValues = new XIRRValues();
@@ -223,8 +223,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 processParameters.Item("XIRR").Value = Math.Round(objFinancial.XIRR(xirrValues), 2);
                 processParameters.Item("DIVIDENDS").Value = sumDividends;
 
-                prams.Item("TYPE").Value = FUNDOPTI;
-                dataSet = iProcessReportData.ProcessReportData(prams);
+                parameters.Item("TYPE").Value = FUNDOPTI;
+                dataSet = iProcessReportData.ProcessReportData(parameters);
 
                 if (dataSet != null && dataSet.Tables.Count > 0)
                 {
@@ -311,13 +311,13 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 
                 if (tempSIPDataTable.Rows.Count > 0)
                 {
-                    DataRow tempSIPDataRow = tempSIPDataTable.Rows[0];
+                    DataRow navRow = tempSIPDataTable.Rows[0];
 
                     DataRow sipDataRow = sipDataTable.NewRow();
 
                     sumInstallmentAmount = sumInstallmentAmount + installmentAmount;
 
-                    sipDataRow["NAV"] = Math.Round(Convert.ToDecimal(tempSIPDataRow[0]), 4);
+                    sipDataRow["NAV"] = Math.Round(Convert.ToDecimal(navRow[NAV]), 4);
                     // The date is stored as a short date string and parsed back, which drops the
                     // time part and depends on the current culture round-tripping it.
                     sipDataRow["Date"] = startDate.ToShortDateString();
@@ -331,11 +331,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
 
                     sipDataRow["Amt.Invested"] = installmentAmount;
-                    sipDataRow["EntryLoad"] = Math.Round(Convert.ToDecimal(tempSIPDataRow[0]) * load, 4);
+                    sipDataRow["EntryLoad"] = Math.Round(Convert.ToDecimal(navRow[NAV]) * load, 4);
                     // The purchase price is NAV plus NAV times load. For example, NAV 20 with load
                     // 0.025 gives 0.5 load, so the price is 20.5, and 1000 buys 48.780 units at 3
                     // decimals.
-                    sipDataRow["PurchasePrice"] = Math.Round(Convert.ToDecimal(tempSIPDataRow[0]) + Convert.ToDecimal(sipDataRow["EntryLoad"]), 4);
+                    sipDataRow["PurchasePrice"] = Math.Round(Convert.ToDecimal(navRow[NAV]) + Convert.ToDecimal(sipDataRow["EntryLoad"]), 4);
 
                     if (Convert.ToDecimal(sipDataRow["PurchasePrice"]) == decimal.Zero)
                     {
