@@ -101,11 +101,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DataTable latestNAVTable = null;
             DataMembers dataMembers = new DataMembers();
             DataMember dataMember = new DataMember();
-            Financial f = null;
+            Financial objFinancial = null;
             ProcessParameters param = null;
             try
             {
-                f = new Financial();
+                objFinancial = new Financial();
                 iProcessReportData = CreateDALInstance();
                 fundID = Convert.ToInt32(processParameters["FUNDID"].Value);
                 startDateCopy = startDate = Convert.ToDateTime(processParameters["STARTDATE"].Value);
@@ -209,7 +209,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 // The closing holding, valued at the latest NAV, is the final positive cash flow
                 // of the XIRR series.
                 xirrValues.Add(new XIRRValue(latestNAVDate, Convert.ToDouble(closingBalanceMarketValue)));
-                processParameters["XIRR"].Value = Math.Round(f.XIRR(xirrValues), 2);
+                processParameters["XIRR"].Value = Math.Round(objFinancial.XIRR(xirrValues), 2);
                 processParameters["DIVIDENDS"].Value = sumDividends;
                 processParameters["MARKET_VALUE"].Value = closingBalanceMarketValue;
                 processParameters["WITHDRAWALS"].Value = copyWithDrawals;
@@ -339,7 +339,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     DataRow dataRow = null;
                     dataRow = swpDataTable.NewRow();
                     sumInstallmentAmount += installmentAmount;
-                    dataRow["NAV"] = Math.Round(Convert.ToDecimal(navRow[0]),4);
+                    dataRow["NAV"] = Math.Round(Convert.ToDecimal(navRow[NAV]),4);
                     // Storing the short date string drops the time part; the next line reads it
                     // back to flag Sundays.
                     dataRow["Date"] = startDate.ToShortDateString();
@@ -382,7 +382,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         }
                         else
                         {
-                            paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths((int)monthsCount).AddDays(-1)));
+                            paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
                         }
                     }
                     else if (i == numberOfInstallment)
@@ -420,16 +420,16 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         swpDataTable.Rows.Add(dataRow);
                         if (dividendDataSet.Tables["DividendTable"].Rows.Count > 0)
                         {
-                            foreach (DataRow dataRow1 in dividendDataSet.Tables["DividendTable"].Rows)
+                            foreach (DataRow dr in dividendDataSet.Tables["DividendTable"].Rows)
                             {
-                                if (dataRow1["DiviAmou"] != DBNull.Value && Convert.ToDecimal(dataRow1["DiviAmou"]) != decimal.Zero)
+                                if (dr["DiviAmou"] != DBNull.Value && Convert.ToDecimal(dr["DiviAmou"]) != decimal.Zero)
                                 {
                                     // The dividend is the per-unit amount times the units held
                                     // after this row's transaction, and it goes into XIRR as a
                                     // positive flow on its record date.
-                                    dividends = Convert.ToDecimal(dataRow1["DiviAmou"]) * unitsClosingBalance;
+                                    dividends = Convert.ToDecimal(dr["DiviAmou"]) * unitsClosingBalance;
                                     sumDividends += dividends;
-                                    dividendRecordDate = Convert.ToDateTime(dataRow1["RecoDate"]);
+                                    dividendRecordDate = Convert.ToDateTime(dr["RecoDate"]);
                                     xirrValues.Add(new XIRRValue(dividendRecordDate, Convert.ToDouble(dividends)));
                                 }
                             }
@@ -455,13 +455,13 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 xirrValues.Add(new XIRRValue(Convert.ToDateTime(dataRow["Date"]), Convert.ToDouble(dataRow["CashFlow"])));
                                 if (dividendDataSet.Tables["DividendTable"].Rows.Count > 0)
                                 {
-                                    foreach (DataRow dataRow1 in dividendDataSet.Tables["DividendTable"].Rows)
+                                    foreach (DataRow dr in dividendDataSet.Tables["DividendTable"].Rows)
                                     {
-                                        if (dataRow1["DiviAmou"] != DBNull.Value && Convert.ToDecimal(dataRow1["DiviAmou"]) != decimal.Zero)
+                                        if (dr["DiviAmou"] != DBNull.Value && Convert.ToDecimal(dr["DiviAmou"]) != decimal.Zero)
                                         {
-                                            dividends = Convert.ToDecimal(dataRow1["DiviAmou"]) * unitsClosingBalance;
+                                            dividends = Convert.ToDecimal(dr["DiviAmou"]) * unitsClosingBalance;
                                             sumDividends += dividends;
-                                            dividendRecordDate = Convert.ToDateTime(dataRow1["RecoDate"]);
+                                            dividendRecordDate = Convert.ToDateTime(dr["RecoDate"]);
                                             xirrValues.Add(new XIRRValue(dividendRecordDate, Convert.ToDouble(dividends)));
                                         }
                                     }
@@ -493,13 +493,13 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             xirrValues.Add(new XIRRValue(Convert.ToDateTime(dataRow["Date"]), Convert.ToDouble(dataRow["CashFlow"])));
                             if (dividendDataSet.Tables["DividendTable"].Rows.Count > 0)
                             {
-                                foreach (DataRow dataRow1 in dividendDataSet.Tables["DividendTable"].Rows)
+                                foreach (DataRow dr in dividendDataSet.Tables["DividendTable"].Rows)
                                 {
-                                    if (dataRow1["DiviAmou"] != DBNull.Value && Convert.ToDecimal(dataRow1["DiviAmou"]) != decimal.Zero)
+                                    if (dr["DiviAmou"] != DBNull.Value && Convert.ToDecimal(dr["DiviAmou"]) != decimal.Zero)
                                     {
-                                        dividends = Convert.ToDecimal(dataRow1["DiviAmou"]) * unitsClosingBalance;
+                                        dividends = Convert.ToDecimal(dr["DiviAmou"]) * unitsClosingBalance;
                                         sumDividends += dividends;
-                                        dividendRecordDate = Convert.ToDateTime(dataRow1["RecoDate"]);
+                                        dividendRecordDate = Convert.ToDateTime(dr["RecoDate"]);
                                         xirrValues.Add(new XIRRValue(dividendRecordDate, Convert.ToDouble(dividends)));
                                     }
                                 }
@@ -526,12 +526,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
                     else
                     {
-                        startDate = startDate.AddMonths((int)monthsCount);
+                        startDate = startDate.AddMonths(monthsCount);
                     }
                 }
                 else
                 {
-                    startDate = startDate.AddMonths((int)monthsCount);
+                    startDate = startDate.AddMonths(monthsCount);
                 }
             }
             catch
