@@ -134,28 +134,28 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             DataTable dataTable = null;
             DataMembers dataMembers = new DataMembers();
             DataMember dataMember = new DataMember();
-            Bralerio.Shared.Financial fin = null;
+            Bralerio.Shared.Financial objFinancial = null;
 
 
             ProcessParameters dividendParameters = null;
-            decimal amount = 0;
-            decimal amount1 = 0;
+            decimal fromFundDividends = 0;
+            decimal toFundDividends = 0;
 
 
 
 
             try
             {
-                fin = new Bralerio.Shared.Financial();
+                objFinancial = new Bralerio.Shared.Financial();
                 iProcessReportData = CreateDALInstance();
 
 
                 #region "Fill data into variables"
               
                 fundID = Convert.ToInt32(processParameters.Item("FUNDID").Value);
-                int newFundID = Convert.ToInt32(processParameters.Item("ToFUNDID").Value);
-                string ToTwoFund = Convert.ToString(processParameters.Item("ToFUND").Value);
-                string FromTwoFund = Convert.ToString(processParameters.Item("FUND").Value);
+                int toFundID = Convert.ToInt32(processParameters.Item("ToFUNDID").Value);
+                string toFundName = Convert.ToString(processParameters.Item("ToFUND").Value);
+                string fromFundName = Convert.ToString(processParameters.Item("FUND").Value);
                 
                 //calculating uding the fund id
                 startDate = startDateCopy = Convert.ToDateTime(processParameters.Item("STARTDATE").Value);
@@ -174,9 +174,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                 // The source-fund pass must run first. It sets LastFromDate, which limits the
                 // receiving-fund pass, and it leaves the totals read just below.
-                DataSet FirstData = GetData(fundID, startDateCopy, fromDate, frequency, numberOfInstallment, installmentAmount, xirr, sumDividends, endDate, initialAmount, withdrawalFrom, "From");
+                DataSet fromFundDataSet = GetData(fundID, startDateCopy, fromDate, frequency, numberOfInstallment, installmentAmount, xirr, sumDividends, endDate, initialAmount, withdrawalFrom, "From");
 
-                amount = sumDividends;
+                fromFundDividends = sumDividends;
 
                 
                 // The terminal market value is added as the final positive flow so that XIRR sees
@@ -184,7 +184,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 xirrValuesFrm.Add(new XIRRValue(latestNAVDate, Convert.ToDouble(closingBalanceMarketValue)));
                 xirrValuesTotal.Add(new XIRRValue(latestNAVDate, Convert.ToDouble(closingBalanceMarketValue)));
 
-                processParameters.Item("XIRR").Value =  Math.Round(fin.XIRR(xirrValuesFrm),2);
+                processParameters.Item("XIRR").Value =  Math.Round(objFinancial.XIRR(xirrValuesFrm),2);
                 processParameters.Item("DIVIDENDS").Value = sumDividends;
                 processParameters.Item("MARKET_VALUE").Value = closingBalanceMarketValue;
                 processParameters.Item("WITHDRAWALS").Value = copyWithDrawals;
@@ -229,16 +229,16 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
 
 
-                    DataSet SecondData = GetData(newFundID, startDateCopy, fromDate, frequency, numberOfInstallment, installmentAmount, xirr, sumDividends, endDate, initialAmount, withdrawalFrom, "To");
+                    DataSet toFundDataSet = GetData(toFundID, startDateCopy, fromDate, frequency, numberOfInstallment, installmentAmount, xirr, sumDividends, endDate, initialAmount, withdrawalFrom, "To");
 
 
-                    amount1 = sumDividends;
+                    toFundDividends = sumDividends;
 
 
                     xirrValuesTo.Add(new XIRRValue(latestNAVDate, Convert.ToDouble(closingBalanceMarketValue)));
                     xirrValuesTotal.Add(new XIRRValue(latestNAVDate, Convert.ToDouble(closingBalanceMarketValue)));
 
-                    processParameters.Item("ToXIRR").Value = Math.Round(fin.XIRR(xirrValuesTo), 2); ;
+                    processParameters.Item("ToXIRR").Value = Math.Round(objFinancial.XIRR(xirrValuesTo), 2); ;
                     processParameters.Item("ToDIVIDENDS").Value = sumDividends;
                     processParameters.Item("ToMARKET_VALUE").Value = closingBalanceMarketValue;
                     processParameters.Item("ToWITHDRAWALS").Value = 0;
@@ -261,59 +261,59 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     closingBalanceMarketValue = Convert.ToDecimal(processParameters.Item("ToMARKET_VALUE").Value) + Convert.ToDecimal(processParameters.Item("MARKET_VALUE").Value);
 
                     processParameters.Item("TotalMARKET_VALUE").Value = closingBalanceMarketValue;
-                    processParameters.Item("TotalXIRR").Value = Math.Round(fin.XIRR(xirrValuesTotal), 2);
+                    processParameters.Item("TotalXIRR").Value = Math.Round(objFinancial.XIRR(xirrValuesTotal), 2);
                     // The total return adds both funds' market values and dividends against the
                     // initial amount alone, because the transfers only move money between the two
                     // funds.
-                    processParameters.Item("TotalABS_RETURN").Value = ((closingBalanceMarketValue + (amount + amount1)) / initialAmount - 1) * 100;
+                    processParameters.Item("TotalABS_RETURN").Value = ((closingBalanceMarketValue + (fromFundDividends + toFundDividends)) / initialAmount - 1) * 100;
 
                     // A source fund that made no transaction leaves nothing to report.
-                    if (FirstData.Tables["SIPTable"] == null)
+                    if (fromFundDataSet.Tables["SIPTable"] == null)
                     {
                         return dataMembers;
                     }
 
-                    FirstData.Tables["SIPTable"].Columns.Add("ToNAV", typeof(decimal));
-                    FirstData.Tables["SIPTable"].Columns.Add("ToUnitsClosingBalance", typeof(decimal));
-                    FirstData.Tables["SIPTable"].Columns.Add("ToMarketValue", typeof(decimal));
-                    FirstData.Tables["SIPTable"].Columns.Add("ToLatestNAV", typeof(decimal));
-                    FirstData.Tables["SIPTable"].Columns.Add("ToLatestNAVDate", typeof(string));
-                    FirstData.Tables["SIPTable"].Columns.Add("FrmSchem", typeof(string));
-                    FirstData.Tables["SIPTable"].Columns.Add("ToSchem", typeof(string));
-                    FirstData.Tables["SIPTable"].Columns.Add("Show", typeof(string));
+                    fromFundDataSet.Tables["SIPTable"].Columns.Add("ToNAV", typeof(decimal));
+                    fromFundDataSet.Tables["SIPTable"].Columns.Add("ToUnitsClosingBalance", typeof(decimal));
+                    fromFundDataSet.Tables["SIPTable"].Columns.Add("ToMarketValue", typeof(decimal));
+                    fromFundDataSet.Tables["SIPTable"].Columns.Add("ToLatestNAV", typeof(decimal));
+                    fromFundDataSet.Tables["SIPTable"].Columns.Add("ToLatestNAVDate", typeof(string));
+                    fromFundDataSet.Tables["SIPTable"].Columns.Add("FrmSchem", typeof(string));
+                    fromFundDataSet.Tables["SIPTable"].Columns.Add("ToSchem", typeof(string));
+                    fromFundDataSet.Tables["SIPTable"].Columns.Add("Show", typeof(string));
 
-                    DataTable Dt = SecondData.Tables["SIPTable"];
+                    DataTable toFundTable = toFundDataSet.Tables["SIPTable"];
                     int i = 0;
 
                     // Receiving-fund values are joined onto the source-fund rows by exact date.
                     // Rows that do not match keep blank "To" columns, and any error on a row is
                     // ignored so the remaining rows are still processed.
-                    foreach (DataRow row in FirstData.Tables["SIPTable"].Rows)
+                    foreach (DataRow row in fromFundDataSet.Tables["SIPTable"].Rows)
                     {
                         try
                         {
-                            if (Dt.Rows.Count > i)
+                            if (toFundTable.Rows.Count > i)
                             {
                                 DataTable table = new DataTable();
-                                DataRow[] fRow = Dt.Select("[Date]='" + row["Date"] + "' ");
-                                if (fRow.Length > 0)
+                                DataRow[] matchedRows = toFundTable.Select("[Date]='" + row["Date"] + "' ");
+                                if (matchedRows.Length > 0)
                                 {
                                     // Each matched row also flags the row before it, so the report
                                     // shows the pair around each matching date.
                                     if (i!=0)
                                     {
                                         //Second columns value hide
-                                        FirstData.Tables["SIPTable"].Rows[i - 1]["Show"] = "Yes";
+                                        fromFundDataSet.Tables["SIPTable"].Rows[i - 1]["Show"] = "Yes";
                                     }
                                     //Hide flag command      
                                     row["Show"] = "Yes";  
-                                    row["ToNAV"] = fRow[0]["NAV"]; 
-                                    row["ToUnitsClosingBalance"] = fRow[0]["UnitsClosingBalance"];
-                                    row["ToMarketValue"] = fRow[0]["MarketValue"];
-                                    row["FrmSchem"] = FromTwoFund;
-                                    row["ToSchem"] = ToTwoFund;
-                                    row["ToLatestNAV"] = fRow[0]["LatestNAV"];
-                                    row["ToLatestNAVDate"] = Convert.ToDateTime(Dt.Rows[i]["LatestNAVDate"]).ToString("dd/MM/yyyy");
+                                    row["ToNAV"] = matchedRows[0]["NAV"]; 
+                                    row["ToUnitsClosingBalance"] = matchedRows[0]["UnitsClosingBalance"];
+                                    row["ToMarketValue"] = matchedRows[0]["MarketValue"];
+                                    row["FrmSchem"] = fromFundName;
+                                    row["ToSchem"] = toFundName;
+                                    row["ToLatestNAV"] = matchedRows[0]["LatestNAV"];
+                                    row["ToLatestNAVDate"] = Convert.ToDateTime(toFundTable.Rows[i]["LatestNAVDate"]).ToString("dd/MM/yyyy");
                                 }
                                 else
                                 {
@@ -326,38 +326,37 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         }
                         i += 1;
                     }
-                    FirstData.Tables["SIPTable"].AcceptChanges();                                      
+                    fromFundDataSet.Tables["SIPTable"].AcceptChanges();                                      
 
                     if (swpGraphDt != null && swpGraphDt.Rows.Count > 0)
                     {
                       
-                        DataTable fsTable = SecondData.Tables["SWPGraphTo"];
-                        FirstData.Tables.Add(fsTable.Copy());
+                        fromFundDataSet.Tables.Add(toFundDataSet.Tables["SWPGraphTo"].Copy());
                     }
 
                     // Report members are added only when the receiving-fund table has rows.
                     // Otherwise an empty DataMembers list is returned.
                     if (swpDataTable != null && swpDataTable.Rows.Count > 0)
                     {
-                        dataMember.DataSource = FirstData;
+                        dataMember.DataSource = fromFundDataSet;
                         dataMember.ReportName = "MainReport";
                         dataMember.ReportObjectType = ReportObjectType.Main;
                         dataMembers.Add(dataMember);
 
                         dataMember = new DataMember();
-                        dataMember.DataSource = FirstData;
+                        dataMember.DataSource = fromFundDataSet;
                         dataMember.ReportName = "SWPPerformanceGraph";
                         dataMember.ReportObjectType = ReportObjectType.Sub;
                         dataMembers.Add(dataMember);
 
                         dataMember = new DataMember();
-                        dataMember.DataSource = FirstData;
+                        dataMember.DataSource = fromFundDataSet;
                         dataMember.ReportName = "STPPerformanceGraphTo";
                         dataMember.ReportObjectType = ReportObjectType.Sub;
                         dataMembers.Add(dataMember);
 
                         dataMember = new DataMember();
-                        dataMember.DataSource = FirstData;
+                        dataMember.DataSource = fromFundDataSet;
                         dataMember.ReportName = "SWPPerformanceSummary";
                         dataMember.ReportObjectType = ReportObjectType.Sub;
                         dataMembers.Add(dataMember);
@@ -389,14 +388,14 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         /// </summary>
         public DataSet GetData(int FundID, DateTime StartDateCopy, DateTime FromDate, char Frequency, int NumberOfInstallment, Decimal InstallmentAmount, Decimal Xirr, Decimal SumDividends, DateTime EndDate, Decimal InitialAmount, byte WithdrawalFrom, string FrmTO)
         {
-            DataTable dataTable = null;
+            DataTable latestNAVTable = null;
             DataMembers dataMembers = new DataMembers();
             DataMember dataMember = new DataMember();
-            Bralerio.Shared.Financial fin = null;
+            Bralerio.Shared.Financial objFinancial = null;
 
             try
             {
-                fin = new Bralerio.Shared.Financial();
+                objFinancial = new Bralerio.Shared.Financial();
                 iProcessReportData = CreateDALInstance();
 
              
@@ -471,17 +470,17 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 ProcessParameters parameters;
                 parameters = new ProcessParameters();
                 parameters.Add(new ProcessParameter("FUNDID", fundID));
-                parameters.Add(new ProcessParameter("TYPE", (byte)1));
+                parameters.Add(new ProcessParameter("TYPE", LATESTNAV));
                 sipDataSet = iProcessReportData.ProcessReportData(parameters);
 
                 //get the latest NAV
-                dataTable = sipDataSet.Tables["LatestNAVTable"];
+                latestNAVTable = sipDataSet.Tables["LatestNAVTable"];
 
                 //checck the count of the data table row
-                if (dataTable.Rows.Count > 0 && dataTable.Rows[0][0] != DBNull.Value)
+                if (latestNAVTable.Rows.Count > 0 && latestNAVTable.Rows[0][LATEST_NAV] != DBNull.Value)
                 {
-                    latestNAV = Convert.ToDecimal(dataTable.Rows[0][0]);
-                    latestNAVDate = Convert.ToDateTime(dataTable.Rows[0][1]);
+                    latestNAV = Convert.ToDecimal(latestNAVTable.Rows[0][LATEST_NAV]);
+                    latestNAVDate = Convert.ToDateTime(latestNAVTable.Rows[0][LATEST_NAVDATE]);
                 }
 
                 //fill the initial amount 
@@ -628,7 +627,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                 // For weekly plans the count steps seven days at a time. Monthly, quarterly,
                 // half-yearly and yearly plans step by calendar months.
-                if (frequency == 'W')
+                if (frequency == FREQUENCY_WEEKLY)
                 {
                     while (startDate <= endDate)
                     {
@@ -706,7 +705,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     //add the required parameter for the first query
                     parameters.Add(new ProcessParameter("FUNDID", fundID));
                     parameters.Add(new ProcessParameter("STARTDATE", Shared.DateLibrary.ConvertDateToInternational(startDate)));
-                    parameters.Add(new ProcessParameter("TYPE", (byte)2));
+                    parameters.Add(new ProcessParameter("TYPE", PERIOD_DATE));
 
                     sipDataSet = iProcessReportData.ProcessReportData(parameters);
                     tempSIPDataTable = sipDataSet.Tables["NAVTable"];
@@ -716,10 +715,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                     if (tempSIPDataTable.Rows.Count > 0)
                     {
-                        DataRow dRow = tempSIPDataTable.Rows[0];
+                        DataRow navRow = tempSIPDataTable.Rows[0];
                         //nav
                         sumInstallmentAmount += installmentAmount;
-                        dataRow["NAV"] = Math.Round(Convert.ToDecimal(dRow[NAV]), 4);
+                        dataRow["NAV"] = Math.Round(Convert.ToDecimal(navRow[NAV]), 4);
 
                         //date
                         dataRow["Date"] = startDate.ToShortDateString();
@@ -786,14 +785,14 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             {
                                 // For weekly plans monthsCount is 0, so the window runs to the day
                                 // before the next weekly transfer instead, as for the receiving fund.
-                                if (frequency=='W') paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(6))); else paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
+                                if (frequency==FREQUENCY_WEEKLY) paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(6))); else paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
                             }
                         }
                         else if (i == numberOfInstallment)
                         {
                             paramDividend.Add(new ProcessParameter("DATETO", startDate));
                         }
-                        paramDividend.Add(new ProcessParameter("TYPE", (byte)3));
+                        paramDividend.Add(new ProcessParameter("TYPE", DIVIDENDS));
 
                         dividendDataSet = iProcessReportData.ProcessReportData(paramDividend);
                         paramDividend.Clear();
@@ -874,7 +873,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             // setting i and startDate to their limits.
                             if (Convert.ToDecimal(dataRow["Amt.Invested"]) < 0 || (Convert.ToDecimal(dataRow["UnitsOpeningBalance"]) - Convert.ToDecimal(dataRow["UnitsAdded"])) <= 0)
                             {
-                                if (Convert.ToDecimal(dataRow["Amt.Invested"]) < 0 && withdrawalFrom == 1 && Convert.ToDecimal(dataRow["MarketValue"]) > 0)
+                                if (Convert.ToDecimal(dataRow["Amt.Invested"]) < 0 && withdrawalFrom == WITHDRAWAL_FROM_MARKET_VALUE && Convert.ToDecimal(dataRow["MarketValue"]) > 0)
                                 {
                                     dataRow["Amt.Invested"] = calculatedAmount = 0;
 
@@ -997,7 +996,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             startDate = startDate.AddMonths(monthsCount);
                             // For weekly plans monthsCount is 0, so AddMonths does nothing and the
                             // date moves exactly seven days.
-                            if (frequency == 'W') startDate = startDate.AddMonths(monthsCount).AddDays(7);
+                            if (frequency == FREQUENCY_WEEKLY) startDate = startDate.AddMonths(monthsCount).AddDays(7);
 
                         }
                     }
@@ -1005,7 +1004,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     {
                         // A weekly plan steps a week, even on a first pass that steps other plans
                         // a month.
-                        if (frequency == 'W') startDate = startDate.AddDays(7); else startDate = startDate.AddMonths(monthsCount);
+                        if (frequency == FREQUENCY_WEEKLY) startDate = startDate.AddDays(7); else startDate = startDate.AddMonths(monthsCount);
 
                     }
 
@@ -1055,7 +1054,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     //add the required parameter for the first query
                     parameters.Add(new ProcessParameter("FUNDID", fundID));
                     parameters.Add(new ProcessParameter("STARTDATE", Shared.DateLibrary.ConvertDateToInternational(startDate)));
-                    parameters.Add(new ProcessParameter("TYPE", (byte)2));
+                    parameters.Add(new ProcessParameter("TYPE", PERIOD_DATE));
 
                     sipDataSet = iProcessReportData.ProcessReportData(parameters);
                     tempSIPDataTable = sipDataSet.Tables["NAVTable"];
@@ -1064,7 +1063,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     //Get Currency Based on the Start Date Comparision
                     if (tempSIPDataTable.Rows.Count > 0 && startDate < LastFromDate)
                     {
-                        DataRow dRow = tempSIPDataTable.Rows[0];
+                        DataRow navRow = tempSIPDataTable.Rows[0];
                         DataRow dataRow = swpDataTable.NewRow();
 
                         // The first receiving-fund row is an all-zero placeholder, so the
@@ -1098,7 +1097,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         {
                             sumInstallmentAmount += installmentAmount;
                             //nav
-                            dataRow["NAV"] = Math.Round(Convert.ToDecimal(dRow[NAV]), 4);
+                            dataRow["NAV"] = Math.Round(Convert.ToDecimal(navRow[NAV]), 4);
                             //date
                             dataRow["Date"] = startDate.ToShortDateString();
                             if (Convert.ToDateTime(dataRow["Date"]).DayOfWeek == DayOfWeek.Sunday)
@@ -1142,7 +1141,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 }
                                 else
                                 {
-                                    if (frequency=='W')  paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(6))); else paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
+                                    if (frequency==FREQUENCY_WEEKLY)  paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(6))); else paramDividend.Add(new ProcessParameter("DATETO", startDate.AddMonths(monthsCount).AddDays(-1)));
                                 }
                             }
 
@@ -1150,7 +1149,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                             {
                                 paramDividend.Add(new ProcessParameter("DATETO", startDate));
                             }
-                            paramDividend.Add(new ProcessParameter("TYPE", (byte)3));
+                            paramDividend.Add(new ProcessParameter("TYPE", DIVIDENDS));
 
                             dividendDataSet = iProcessReportData.ProcessReportData(paramDividend);
                             paramDividend.Clear();
@@ -1224,9 +1223,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 // negative keeps adding rows, unlike the source fund, which stops
                                 // on any option.
                                 if ((Convert.ToDecimal(dataRow["Amt.Invested"]) < 0 || (Convert.ToDecimal(dataRow["UnitsOpeningBalance"])
-                                                                                              - Convert.ToDecimal(dataRow["UnitsAdded"])) <= 0) && (withdrawalFrom == 1))
+                                                                                              - Convert.ToDecimal(dataRow["UnitsAdded"])) <= 0) && (withdrawalFrom == WITHDRAWAL_FROM_MARKET_VALUE))
                                 {
-                                    if (Convert.ToDecimal(dataRow["Amt.Invested"]) < 0 && withdrawalFrom == 1 && Convert.ToDecimal(dataRow["MarketValue"]) > 0)
+                                    if (Convert.ToDecimal(dataRow["Amt.Invested"]) < 0 && withdrawalFrom == WITHDRAWAL_FROM_MARKET_VALUE && Convert.ToDecimal(dataRow["MarketValue"]) > 0)
                                     {
                                         dataRow["Amt.Invested"] = calculatedAmount = 0;
 
@@ -1323,7 +1322,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         else
                         {
                             startDate = startDate.AddMonths(monthsCount);
-                            if (frequency == 'W') startDate = startDate.AddMonths(monthsCount).AddDays(7);
+                            if (frequency == FREQUENCY_WEEKLY) startDate = startDate.AddMonths(monthsCount).AddDays(7);
 
                         }
                     }
@@ -1331,7 +1330,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     {
                         // A weekly plan steps a week, even on a first pass that steps other plans
                         // a month.
-                        if (frequency == 'W') startDate = startDate.AddDays(7); else startDate = startDate.AddMonths(monthsCount);
+                        if (frequency == FREQUENCY_WEEKLY) startDate = startDate.AddDays(7); else startDate = startDate.AddMonths(monthsCount);
 
                     }
 
