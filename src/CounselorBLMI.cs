@@ -239,7 +239,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         /// </summary>
         private void ProcessCounselorData(DataSet inputDataSet)
         {
-            long curresult;
+            long curCashNeeded;
             long curPVTot = 0, curFvTot = 0;
 
             InitCounselor1();
@@ -260,20 +260,20 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             {
                 // Year i is inflated for i - 1 periods, so year 1 is today's expense. Example:
                 // 100,000 at 0.06 gives 100,000 in year 1 and 112,360 in year 3.
-                curresult = Convert.ToInt64(Microsoft.VisualBasic.Financial.FV(sglInflationRate
+                curCashNeeded = Convert.ToInt64(Microsoft.VisualBasic.Financial.FV(sglInflationRate
                                             , i - 1, 0, (Convert.ToInt32(drmain["BasiExpe"]) * -1), DueDate.EndOfPeriod));
 
-                curFvTot = curFvTot + curresult;
+                curFvTot = curFvTot + curCashNeeded;
                 // The present value is discounted at the interest rate, not the inflation rate, so
                 // the PV total falls below the FV total only when interest is above inflation.
-                curPVTot = curPVTot + Convert.ToInt64(Microsoft.VisualBasic.Financial.PV(sglIntRate, i - 1, 0, (curresult * -1)));
+                curPVTot = curPVTot + Convert.ToInt64(Microsoft.VisualBasic.Financial.PV(sglIntRate, i - 1, 0, (curCashNeeded * -1)));
 
                 cons3Row = Counselor3.NewRow();
                 cons3Row["YearNo"] = i;
                 // Description builds up a comma list of the Counselor2 serial numbers that draw
                 // cash in this year. Basic needs are 1 and lifestyle needs are 2.
                 cons3Row["Description"] = "1";
-                cons3Row["CashNeeded"] = curresult;
+                cons3Row["CashNeeded"] = curCashNeeded;
                 Counselor3.Rows.Add(cons3Row);
             }
             Counselor3.AcceptChanges();
@@ -305,11 +305,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             //RST4 - LifestyleExpe
             for (int i = 1; i <= Convert.ToInt32(drmain["SuppYear"]); i++)
             {
-                curresult = Convert.ToInt64(Microsoft.VisualBasic.Financial.FV(sglInflationRate, i - 1, 0
+                curCashNeeded = Convert.ToInt64(Microsoft.VisualBasic.Financial.FV(sglInflationRate, i - 1, 0
                                             , (Convert.ToInt32(drmain["LifeStylExpe"]) * -1), DueDate.EndOfPeriod));
 
-                curFvTot = curFvTot + curresult;
-                curPVTot = curPVTot + Convert.ToInt64(Microsoft.VisualBasic.Financial.PV(sglIntRate, i - 1, 0, (curresult * -1)));
+                curFvTot = curFvTot + curCashNeeded;
+                curPVTot = curPVTot + Convert.ToInt64(Microsoft.VisualBasic.Financial.PV(sglIntRate, i - 1, 0, (curCashNeeded * -1)));
 
                 // The row for each year must already exist. The first loop creates exactly
                 // SuppYear rows, so later loops index [0] on that guarantee.
@@ -317,7 +317,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 cons3Row["Description"] = cons3Row["Description"] + ",2";
                 // Adds this need's cash for the year to what earlier needs already put in the same
                 // row.
-                cons3Row["CashNeeded"] = Convert.ToDouble(cons3Row["CashNeeded"]) + curresult;
+                cons3Row["CashNeeded"] = Convert.ToDouble(cons3Row["CashNeeded"]) + curCashNeeded;
                 Counselor3.AcceptChanges();
             }
 
@@ -363,17 +363,17 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     {
                         // Education uses its own inflation rate and beginning-of-period timing,
                         // unlike the end-of-period family needs.
-                        curresult = Convert.ToInt64(Microsoft.VisualBasic.Financial.FV(sglEducaInflationRate
+                        curCashNeeded = Convert.ToInt64(Microsoft.VisualBasic.Financial.FV(sglEducaInflationRate
                                 , j - 1, 0, (Convert.ToInt32(drEducation["Amount"]) * -1), DueDate.BegOfPeriod));
 
-                        curFvTot = curFvTot + curresult;
-                        curPVTot = curPVTot + Convert.ToInt64(Microsoft.VisualBasic.Financial.PV(sglIntRate, j - 1, 0, curresult * -1));
+                        curFvTot = curFvTot + curCashNeeded;
+                        curPVTot = curPVTot + Convert.ToInt64(Microsoft.VisualBasic.Financial.PV(sglIntRate, j - 1, 0, curCashNeeded * -1));
 
                         if (Counselor3.Select("YearNo = " + j).Length != 0)
                         {
                             cons3Row = Counselor3.Select("YearNo = " + j)[0];
                             cons3Row["Description"] = cons3Row["Description"] + "," + intSrNo;
-                            cons3Row["CashNeeded"] = Convert.ToDouble(cons3Row["CashNeeded"]) + curresult;
+                            cons3Row["CashNeeded"] = Convert.ToDouble(cons3Row["CashNeeded"]) + curCashNeeded;
                             Counselor3.AcceptChanges();
                         }
                     }
@@ -400,7 +400,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     lngOpBalRST3 = lngOpBalRST3 + curPVTot;
                     // Serial numbers keep counting across education, loans and dreams, so each
                     // Counselor2 row and each year's description list refers to a distinct number.
-                    intSrNo = intSrNo + Convert.ToByte(1);
+                    intSrNo = intSrNo + 1;
                 }
 
                 //Loans
