@@ -106,7 +106,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         public long CalcReqCashProvision(long familyExpenses, int noOfWorkingYrs, double intrRate, double inflRate)
         {
 	        long cashProvision=0; 
-            long opBal=0, clBal=0, tempreqExpn;
+            long opBal=0, clBal=0, reqExpns;
             
              // The starting guess is a third of the uninflated total. For example, 120000 a year
              // over 10 years gives 400000.
@@ -119,12 +119,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 	        while(true)
 	        {
 		        clBal=cashProvision;
-		        tempreqExpn=familyExpenses;
+		        reqExpns=familyExpenses;
 		        for(int k=1;k<=noOfWorkingYrs;k++)
 		        {
-			        clBal-=tempreqExpn;
+			        clBal-=reqExpns;
 			        clBal+=Convert.ToInt64((clBal*(intrRate/100)));
-			        tempreqExpn+=Convert.ToInt64((tempreqExpn*(inflRate/100)));
+			        reqExpns+=Convert.ToInt64((reqExpns*(inflRate/100)));
 		        }
 
 		        if(clBal<0)
@@ -144,12 +144,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             while(opBal<=cashProvision) 
 	        {
 		        clBal = opBal;
-		        tempreqExpn = familyExpenses;
+		        reqExpns = familyExpenses;
 		        for(int k=1;k<=noOfWorkingYrs;k++)
 		        {
-			        clBal-=tempreqExpn;
+			        clBal-=reqExpns;
 			        clBal+=Convert.ToInt64((clBal*(intrRate/100)));
-			        tempreqExpn+=Convert.ToInt64((tempreqExpn*(inflRate/100)));
+			        reqExpns+=Convert.ToInt64((reqExpns*(inflRate/100)));
 		        }
 		        if(clBal<0)			
 			        opBal+=Math.Max(1, Convert.ToInt64(opBal*0.01));
@@ -179,8 +179,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         private DataSet ProcessReportData(Bralerio.Shared.Report.ProcessParameters parameters)
         {
             DataSet dataSet;
-            DataTable dataTable, dataTable1;
-            DataRow dr, dr1;
+            DataTable dataTable, whatIfTable;
+            DataRow dr, whatIfRow;
             double rateInflation=0, rateReturn=0;
             int noOfWorkingYrs = 0, CurrYear;
             long opBal, reqExpns=0, clBal, interest;
@@ -240,25 +240,25 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             bool hasSubReport;
             // This is separate from the local cashProvision above. It holds the what-if amount,
             // not the computed requirement.
-            long CashProvision;
+            long whatIfCashProvision;
             // HasSubReport and CashProvision are read even when the what-if table is not built, so
             // both parameters must be present.
             hasSubReport = Convert.ToBoolean(parameters.Item("HasSubReport").Value);
-            CashProvision = Convert.ToInt64(parameters.Item("CashProvision").Value);
-            dataTable1 = new DataTable();
-            dataTable1.Columns.Add("Year", typeof(System.Int32));
-            dataTable1.Columns.Add("OpBal", typeof(System.Int64));
-            dataTable1.Columns.Add("Reqd", typeof(System.Int64));
-            dataTable1.Columns.Add("ClBal", typeof(System.Int64));
-            dataTable1.Columns.Add("Interest", typeof(System.Int64));
-            dataTable1.Columns.Add("NetCB", typeof(System.Int64));
+            whatIfCashProvision = Convert.ToInt64(parameters.Item("CashProvision").Value);
+            whatIfTable = new DataTable();
+            whatIfTable.Columns.Add("Year", typeof(System.Int32));
+            whatIfTable.Columns.Add("OpBal", typeof(System.Int64));
+            whatIfTable.Columns.Add("Reqd", typeof(System.Int64));
+            whatIfTable.Columns.Add("ClBal", typeof(System.Int64));
+            whatIfTable.Columns.Add("Interest", typeof(System.Int64));
+            whatIfTable.Columns.Add("NetCB", typeof(System.Int64));
             if (hasSubReport)
             {
 
                 CurrYear = System.DateTime.Today.Year;
                 noOfWorkingYrs = Convert.ToInt32(parameters.Item("RetirementAge").Value) - Convert.ToInt32(parameters.Item("PresentAge").Value);
 
-                opBal = CashProvision;
+                opBal = whatIfCashProvision;
 
                 reqExpns = Convert.ToInt64(parameters.Item("FamilyExpenses").Value);
 
@@ -270,16 +270,16 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     clBal = opBal - reqExpns;
                     interest = Convert.ToInt64(clBal * (rateReturn / 100));
                     
-                    dr1 = dataTable1.NewRow();
-                    dr1["Year"] = CurrYear;
-                    dr1["OpBal"] = opBal;
-                    dr1["Reqd"] = reqExpns;
-                    dr1["ClBal"] = clBal;
-                    dr1["Interest"] = interest;
+                    whatIfRow = whatIfTable.NewRow();
+                    whatIfRow["Year"] = CurrYear;
+                    whatIfRow["OpBal"] = opBal;
+                    whatIfRow["Reqd"] = reqExpns;
+                    whatIfRow["ClBal"] = clBal;
+                    whatIfRow["Interest"] = interest;
  
                     clBal += interest;
-                    dr1["NetCB"] = clBal;
-                    dataTable1.Rows.Add(dr1);
+                    whatIfRow["NetCB"] = clBal;
+                    whatIfTable.Rows.Add(whatIfRow);
 
                     reqExpns += Convert.ToInt64(reqExpns * (rateInflation / 100));
                    
@@ -293,10 +293,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         break;
                     }
                 }
-                dataTable1.TableName = "REWhatIfAnalysisData";
+                whatIfTable.TableName = "REWhatIfAnalysisData";
                 // Without HasSubReport the what-if table is never added to the DataSet, yet
                 // ProcessData still registers the WhatIfAnalysis subreport.
-                dataSet.Tables.Add(dataTable1);
+                dataSet.Tables.Add(whatIfTable);
             }
             return dataSet;
         }
