@@ -100,10 +100,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             /// to store income- lifetyledExpe per year
             double WealthRequired = 0, pv = 0, RequiredInsurance = 0;
             // This variable holds the yearly lifestyle expense and grows by inflation.
-            double age = selfExpe;
+            double LifestyleExpe = selfExpe;
             double income = annuIncome;
             double incomeGrowthRate;
-            double inflationRate = Convert.ToDouble(inflRate) / 100;
+            double inflationRate = inflRate / 100;
             int stageLength;
 
             int currYear = DateTime.Today.Year;
@@ -126,18 +126,18 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     /// to calculate only first time when it enters the loop
                     if ((stage == 0) && (inStage == 0))
                     {
-                        income = Convert.ToDouble(annuIncome);
+                        income = annuIncome;
                     }
                     else
                     {
                         income += (income * incomeGrowthRate);
-                        age += (age * inflationRate);
+                        LifestyleExpe += (LifestyleExpe * inflationRate);
                     }
 
-                    WealthRequired = Convert.ToDouble(income - age);
+                    WealthRequired = income - LifestyleExpe;
                     // The discount period is the year index, so the first year is not discounted.
                     // For example, 10000 in year 2 at 10 percent gives 8264.46.
-                    pv = Financial.PV(discountRate, (int)noOfIterations, 0, -WealthRequired);
+                    pv = Financial.PV(discountRate, noOfIterations, 0, -WealthRequired);
                     RequiredInsurance += pv;
                     noOfIterations++;
 
@@ -170,7 +170,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             /// to store income- lifetyledExpe per year
             double NetWealth = 0, LifestyleExpe = selfExpe;
             double incomeGrowthRate;
-            double inflationRate = Convert.ToDouble(inflRate) / 100;
+            double inflationRate = inflRate / 100;
             int stageLength;
 
             int currYear = System.DateTime.Today.Year;
@@ -186,7 +186,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     /// to calculate only first time when it enters the loop
                     if ((stage == 0) && (inStage == 0))
                     {
-                        CompoundedIncome = Convert.ToDouble(annuIncome);
+                        CompoundedIncome = annuIncome;
 
                     }
                     else
@@ -195,7 +195,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         LifestyleExpe += (LifestyleExpe * inflationRate);
                     }
 
-                    NetWealth = Convert.ToDouble(CompoundedIncome - LifestyleExpe);
+                    NetWealth = CompoundedIncome - LifestyleExpe;
                     WealthPotential += NetWealth;
 
                 }
@@ -257,10 +257,10 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     if ((stage > 0) || (inStage > 0))
                     {
                         // Incremental compounding
-                        annuIncome = Math.Round(annuIncome + Convert.ToDouble(annuIncome * incomeGrowthRate), MidpointRounding.AwayFromZero);
-                        lifStylExpe = Math.Round(lifStylExpe + Convert.ToDouble(lifStylExpe * inflationRate), MidpointRounding.AwayFromZero);
+                        annuIncome = Math.Round(annuIncome + (annuIncome * incomeGrowthRate), MidpointRounding.AwayFromZero);
+                        lifStylExpe = Math.Round(lifStylExpe + (lifStylExpe * inflationRate), MidpointRounding.AwayFromZero);
                     }
-                    netWealthTemp = Convert.ToDouble(Math.Round(annuIncome, MidpointRounding.AwayFromZero) - Math.Round(lifStylExpe, MidpointRounding.AwayFromZero));
+                    netWealthTemp = Math.Round(annuIncome, MidpointRounding.AwayFromZero) - Math.Round(lifStylExpe, MidpointRounding.AwayFromZero);
 
                     dataRow = dt.NewRow();
                     // Rows start at the current calendar year and increase by one per projected
