@@ -68,15 +68,15 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                 #region Get Parameters
 
-                futureValue = Convert.ToDouble(((ProcessParameter)processParameters.Item("futureValue")).Value);
-                presentAge = Convert.ToInt32(((ProcessParameter)processParameters.Item("presentAge")).Value);
-                retireAge = Convert.ToInt32(((ProcessParameter)processParameters.Item("retireAge")).Value);
-                rateInflation = Convert.ToDouble(((ProcessParameter)processParameters.Item("rateInflation")).Value);
-                numYearsInvest = Convert.ToInt32(((ProcessParameter)processParameters.Item("numYearsInvest")).Value);
-                rateReturn = Convert.ToDouble(((ProcessParameter)processParameters.Item("rateReturn")).Value);
-                numYearsReq = Convert.ToInt32(((ProcessParameter)processParameters.Item("numYearsReq")).Value);
-                investType = Convert.ToString(((ProcessParameter)processParameters.Item("investmentType")).Value);
-                frequencyType = Convert.ToString(((ProcessParameter)processParameters.Item("frequencyType")).Value);
+                futureValue = Convert.ToDouble(processParameters.Item("futureValue").Value);
+                presentAge = Convert.ToInt32(processParameters.Item("presentAge").Value);
+                retireAge = Convert.ToInt32(processParameters.Item("retireAge").Value);
+                rateInflation = Convert.ToDouble(processParameters.Item("rateInflation").Value);
+                numYearsInvest = Convert.ToInt32(processParameters.Item("numYearsInvest").Value);
+                rateReturn = Convert.ToDouble(processParameters.Item("rateReturn").Value);
+                numYearsReq = Convert.ToInt32(processParameters.Item("numYearsReq").Value);
+                investType = Convert.ToString(processParameters.Item("investmentType").Value);
+                frequencyType = Convert.ToString(processParameters.Item("frequencyType").Value);
 
                 #endregion
 
@@ -201,7 +201,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     string frequencyType)
         {
             int frequencyValue = 0;
-            double installmentValue = 0;
+            double discountedAnnualValue = 0;
             double returnRate = 0;
             
             try
@@ -214,9 +214,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     // The annual amount is first discounted back one period. The result is then
                     // spread into frequencyValue equal payments whose compounded value within the
                     // year equals that amount.
-                    installmentValue = annualInvestValue / (1 + returnRate / frequencyValue);
+                    discountedAnnualValue = annualInvestValue / (1 + returnRate / frequencyValue);
 
-                    return (installmentValue * returnRate / frequencyValue / (Math.Pow((1 + (returnRate / frequencyValue)), frequencyValue) - 1));
+                    return (discountedAnnualValue * returnRate / frequencyValue / (Math.Pow((1 + (returnRate / frequencyValue)), frequencyValue) - 1));
                 }
                 else
                 {
@@ -406,7 +406,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
             int countYear;
             double openBalance = 0;
-            double closeBalance = 0;
+            double interestAccrued = 0;
             double annReturn = 0;
             double toatalAnnReturn = 0;
             double withdrawal = futureValue;
@@ -523,18 +523,18 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     // retirement.
                     if (count == 0)
                     {
-                        closeBalance = 0;
+                        interestAccrued = 0;
                     }
                     else
                     {
-                        closeBalance = (openBalance * rateReturn) / 100;
+                        interestAccrued = (openBalance * rateReturn) / 100;
                     }
 
-                    incomeRow["IncInterestAccured"] = closeBalance;                   
+                    incomeRow["IncInterestAccured"] = interestAccrued;                   
 
                     incomeRow["IncWithdrawal"] = withdrawal;
 
-                    annReturn = openBalance + closeBalance - withdrawal;
+                    annReturn = openBalance + interestAccrued - withdrawal;
 
                     incomeRow["IncClosingBalance"] = annReturn;
                     openBalance = annReturn;
