@@ -190,102 +190,102 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 double[] arryBalInv = new double[reInvestmentGrowthTable.Rows.Count * 2 + 1];
                 double[] arryDebtInv = new double[reInvestmentGrowthTable.Rows.Count * 2 + 1];
                 double[] arryTotalLiKInv = new double[reInvestmentGrowthTable.Rows.Count * 2 + 1];
-                bool EqualZero = true;
-                bool EqualZero1 = true;
-                bool EqualZero2 = true;
-                bool EquallingZero = true;
-                int i1;
-                i1 = 0;
-                int i2;
-                for (i2 = 0; (i2 <= (reInvestmentGrowthTable.Rows.Count - 1)); i2 = (i2 + 1))
+                bool equiAllZero = true;
+                bool balAllZero = true;
+                bool debtAllZero = true;
+                bool totalAllZero = true;
+                int flowIndex;
+                flowIndex = 0;
+                int rowIndex;
+                for (rowIndex = 0; (rowIndex <= (reInvestmentGrowthTable.Rows.Count - 1)); rowIndex = (rowIndex + 1))
                 {
                     // A row with any null or DBNull split leaves its slot at 0. The index still
                     // advances, so each slot stays aligned with its projection year.
-                    if (((((!((reInvestmentGrowthTable.Rows[i2]["EquiInve"] == null)) 
-                        && !((reInvestmentGrowthTable.Rows[i2]["BalInve"] == null)))
-                        && !((reInvestmentGrowthTable.Rows[i2]["DebtInve"] == null)))
-                        && (reInvestmentGrowthTable.Rows[i2]["EquiInve"] != DBNull.Value))
-                        && (reInvestmentGrowthTable.Rows[i2]["BalInve"] != DBNull.Value))
-                        && (reInvestmentGrowthTable.Rows[i2]["DebtInve"] != DBNull.Value))
+                    if (((((!((reInvestmentGrowthTable.Rows[rowIndex]["EquiInve"] == null)) 
+                        && !((reInvestmentGrowthTable.Rows[rowIndex]["BalInve"] == null)))
+                        && !((reInvestmentGrowthTable.Rows[rowIndex]["DebtInve"] == null)))
+                        && (reInvestmentGrowthTable.Rows[rowIndex]["EquiInve"] != DBNull.Value))
+                        && (reInvestmentGrowthTable.Rows[rowIndex]["BalInve"] != DBNull.Value))
+                        && (reInvestmentGrowthTable.Rows[rowIndex]["DebtInve"] != DBNull.Value))
                     {
                         // Yearly contributions are negated so they count as outflows. The closing
                         // balance written after the loop is the single inflow at index Rows.Count.
-                        arryEquiInv[i1] = -Convert.ToDouble(reInvestmentGrowthTable.Rows[i2]["EquiInve"].ToString());
+                        arryEquiInv[flowIndex] = -Convert.ToDouble(reInvestmentGrowthTable.Rows[rowIndex]["EquiInve"].ToString());
                         // -0 equals 0 for double, so the flag only clears on a non-zero
                         // contribution. Financial.IRR needs at least one negative and one positive
                         // value, so an all-zero series skips the call and reports 0.
-                        if ((Convert.ToDouble(arryEquiInv[i1]) != -0))
+                        if ((arryEquiInv[flowIndex] != -0))
                         {
-                            EqualZero = false;
+                            equiAllZero = false;
                         }
-                        arryBalInv[i1] = -Convert.ToDouble(reInvestmentGrowthTable.Rows[i2]["BalInve"].ToString());
-                        if ((Convert.ToDouble(arryBalInv[i1]) != -0))
+                        arryBalInv[flowIndex] = -Convert.ToDouble(reInvestmentGrowthTable.Rows[rowIndex]["BalInve"].ToString());
+                        if ((arryBalInv[flowIndex] != -0))
                         {
-                            EqualZero1 = false;
+                            balAllZero = false;
                         }
-                        arryDebtInv[i1] = -Convert.ToDouble(reInvestmentGrowthTable.Rows[i2]["DebtInve"].ToString());
-                        if ((Convert.ToDouble(arryDebtInv[i1]) != -0))
+                        arryDebtInv[flowIndex] = -Convert.ToDouble(reInvestmentGrowthTable.Rows[rowIndex]["DebtInve"].ToString());
+                        if ((arryDebtInv[flowIndex] != -0))
                         {
-                            EqualZero2 = false;
+                            debtAllZero = false;
                         }
                     }
-                    i1 = (i1 + 1);
+                    flowIndex = (flowIndex + 1);
                 }
                 // The closing values come from the last row only. An empty growth table makes this
                 // index -1 and throws.
-                arryEquiInv[i1] = Convert.ToDouble(reInvestmentGrowthTable.Rows[Convert.ToInt32(reInvestmentGrowthTable.Rows.Count - 1)]["EquiClos"].ToString());
-                arryBalInv[i1] = Convert.ToDouble(reInvestmentGrowthTable.Rows[Convert.ToInt32(reInvestmentGrowthTable.Rows.Count - 1)]["BalClos"].ToString());
-                arryDebtInv[i1] = Convert.ToDouble(reInvestmentGrowthTable.Rows[Convert.ToInt32(reInvestmentGrowthTable.Rows.Count - 1)]["DebtClos"].ToString());
-                int i3;
-                i3 = 0;
-                int i4;
-                for (i4 = 0; (i4 <= (reInvestmentGrowthTable.Rows.Count - 1)); i4 = (i4 + 1))
+                arryEquiInv[flowIndex] = Convert.ToDouble(reInvestmentGrowthTable.Rows[reInvestmentGrowthTable.Rows.Count - 1]["EquiClos"].ToString());
+                arryBalInv[flowIndex] = Convert.ToDouble(reInvestmentGrowthTable.Rows[reInvestmentGrowthTable.Rows.Count - 1]["BalClos"].ToString());
+                arryDebtInv[flowIndex] = Convert.ToDouble(reInvestmentGrowthTable.Rows[reInvestmentGrowthTable.Rows.Count - 1]["DebtClos"].ToString());
+                int totalFlowIndex;
+                totalFlowIndex = 0;
+                int totalRowIndex;
+                for (totalRowIndex = 0; (totalRowIndex <= (reInvestmentGrowthTable.Rows.Count - 1)); totalRowIndex = (totalRowIndex + 1))
                 {
                     // The total series uses every row's MFInve with no null check, unlike the
                     // per-fund series above.
-                    arryTotalLiKInv[i3] = -Convert.ToDouble(reInvestmentGrowthTable.Rows[i4]["MFInve"].ToString());
-                    if ((Convert.ToDouble(arryTotalLiKInv[i4]) != -0))
+                    arryTotalLiKInv[totalFlowIndex] = -Convert.ToDouble(reInvestmentGrowthTable.Rows[totalRowIndex]["MFInve"].ToString());
+                    if ((arryTotalLiKInv[totalRowIndex] != -0))
                     {
-                        EquallingZero = false;
+                        totalAllZero = false;
                     }
-                    i3 = (i3 + 1);
+                    totalFlowIndex = (totalFlowIndex + 1);
                 }
                 // The total inflow is the final TotaLiqu, the sum of the three closing balances.
-                arryTotalLiKInv[i3] = Convert.ToDouble(reInvestmentGrowthTable.Rows[Convert.ToInt32(reInvestmentGrowthTable.Rows.Count - 1)]["totaLiqu"].ToString());
+                arryTotalLiKInv[totalFlowIndex] = Convert.ToDouble(reInvestmentGrowthTable.Rows[reInvestmentGrowthTable.Rows.Count - 1]["totaLiqu"].ToString());
                 // Calculating values for the report
-                double result = 0;
-                double result1 = 0;
-                double result2 = 0;
-                double result3 = 0;
+                double equiIRR = 0;
+                double balIRR = 0;
+                double debtIRR = 0;
+                double totaLiquIRR = 0;
 
-                if (EqualZero == false)
+                if (equiAllZero == false)
                 {
                     // The IRR is a yearly fraction and 0.01 is only the starting guess. For
                     // example, -100 followed by 110 gives 0.10, which is stored as 10.
-                    result = Financial.IRR(ref arryEquiInv, 0.01);
+                    equiIRR = Financial.IRR(ref arryEquiInv, 0.01);
                 }
-                if (EqualZero1 == false)
+                if (balAllZero == false)
                 {
-                    result1 = Financial.IRR(ref arryBalInv, 0.01);
+                    balIRR = Financial.IRR(ref arryBalInv, 0.01);
                 }
-                if (EqualZero2 == false)
+                if (debtAllZero == false)
                 {
-                    result2 = Financial.IRR(ref arryDebtInv, 0.01);
+                    debtIRR = Financial.IRR(ref arryDebtInv, 0.01);
                 }
-                if (EquallingZero == false)
+                if (totalAllZero == false)
                 {
-                    result3 = Financial.IRR(ref arryTotalLiKInv, 0.01);
+                    totaLiquIRR = Financial.IRR(ref arryTotalLiKInv, 0.01);
                 }
                 // Only the last row carries the IRR values; the other rows leave these columns
                 // DBNull.
                 reInvestmentGrowthTable.Rows[reInvestmentGrowthTable.Rows.Count - 1]["EquiIRR"] =
-                    result * 100;
+                    equiIRR * 100;
                 reInvestmentGrowthTable.Rows[reInvestmentGrowthTable.Rows.Count - 1]["BalIRR"] =
-                    result1 * 100;
+                    balIRR * 100;
                 reInvestmentGrowthTable.Rows[reInvestmentGrowthTable.Rows.Count - 1]["DebtIRR"] =
-                result2 * 100;
+                debtIRR * 100;
                 reInvestmentGrowthTable.Rows[reInvestmentGrowthTable.Rows.Count - 1]["TotaLiquIRR"] =
-                result3 * 100;
+                totaLiquIRR * 100;
                 #endregion
 
                 reInvestmentGrowthTable.TableName = "REInvestmentGrowthTable";
@@ -415,26 +415,26 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             string strYear = "";
 
             decimal dMFInveBudgPC = 0;
-            int i = 0;
-            DataTable young = null;
+            int noInvestmentFlag = 0;
+            DataTable noInvestmentTable = null;
             try
             {
-                young = new DataTable();
-                young.Columns.Add("noInvestmentAge");
-                young.Columns.Add("noInvestmentAgeTo");
+                noInvestmentTable = new DataTable();
+                noInvestmentTable.Columns.Add("noInvestmentAge");
+                noInvestmentTable.Columns.Add("noInvestmentAgeTo");
 
-                // Bands with RiskAppeID 4 are age ranges with no fund investment, and i is set to
-                // 1 if any exist.
+                // Bands with RiskAppeID 4 are age ranges with no fund investment, and noInvestmentFlag is
+                // set to 1 if any exist.
                 DataRow[] arrNoInVestmentAge = investmentpatternData.Select(" RiskAppeID = 4");
                 if (arrNoInVestmentAge.Length > 0)
                 {
                     foreach (DataRow dtRisk in arrNoInVestmentAge)
                     {
-                        DataRow drTemp = young.NewRow();
+                        DataRow drTemp = noInvestmentTable.NewRow();
                         drTemp["noInvestmentAge"] = Convert.ToInt32(dtRisk["AgeFrom"]);
                         drTemp["noInvestmentAgeTo"] = Convert.ToInt32(dtRisk["AgeTo"]);
-                        young.Rows.Add(drTemp);
-                        i = 1;
+                        noInvestmentTable.Rows.Add(drTemp);
+                        noInvestmentFlag = 1;
                     }
                 }
 
@@ -503,7 +503,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     dataRow["SecuInve"] = securInvest;
 
                     bool bNotInvestment = false;
-                    foreach (DataRow drTemp in young.Rows)
+                    foreach (DataRow drTemp in noInvestmentTable.Rows)
                     {
                         if (arrNoInVestmentAge.Length > 0)
                         {
@@ -514,8 +514,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                         }
                     }
 
-                    if (i == 0)
-                        dataRow["MFInve"] = Math.Round((surpIncome - (decimal)insurPrem - (decimal)securInvest) * dMFInveBudgPC / 100, 0);
+                    if (noInvestmentFlag == 0)
+                        dataRow["MFInve"] = Math.Round((surpIncome - insurPrem - securInvest) * dMFInveBudgPC / 100, 0);
                     else
                     {
                         if (bNotInvestment)
@@ -532,7 +532,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                         }
                         else
-                            dataRow["MFInve"] = Math.Round((surpIncome - (decimal)insurPrem - (decimal)securInvest) * dMFInveBudgPC / 100, 0);
+                            dataRow["MFInve"] = Math.Round((surpIncome - insurPrem - securInvest) * dMFInveBudgPC / 100, 0);
 
                     }
 
@@ -549,7 +549,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
             finally
             {
-                young = null;
+                noInvestmentTable = null;
             }
             #endregion
             return quotationData;
@@ -568,7 +568,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         {
             #region Function processing logic
 
-            int fromAge = 0;
+            int toAge = 0;
             decimal equityPatt = 0;
             decimal balancedPatt = 0;
             decimal debtPatt = 0;
@@ -590,7 +590,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             {
                 // Allocation bands are read from row 0 and deleted from the caller's table as ages
                 // pass.
-                fromAge = Convert.ToInt32(investmentpatternData.Rows[0]["AgeTo"]);
+                toAge = Convert.ToInt32(investmentpatternData.Rows[0]["AgeTo"]);
                 equityPatt = Convert.ToDecimal(investmentpatternData.Rows[0]["Equity"]);
                 balancedPatt = Convert.ToDecimal(investmentpatternData.Rows[0]["Balanced"]);
                 debtPatt = Convert.ToDecimal(investmentpatternData.Rows[0]["Debt"]);
@@ -615,13 +615,13 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     
                     // A new allocation band takes effect at the age after the current band's
                     // AgeTo.
-                    if (Convert.ToInt32(incomeExpProjectionRow["PresAge"]) == ((fromAge + 1)))
+                    if (Convert.ToInt32(incomeExpProjectionRow["PresAge"]) == ((toAge + 1)))
                     {
                         investmentpatternData.Rows[0].Delete();
                         investmentpatternData.AcceptChanges();
                         if ((investmentpatternData != null) && (investmentpatternData.Rows.Count > 0))
                         {
-                            fromAge = Convert.ToInt32(investmentpatternData.Rows[0]["AgeTo"]);
+                            toAge = Convert.ToInt32(investmentpatternData.Rows[0]["AgeTo"]);
                             equityPatt = Convert.ToDecimal(investmentpatternData.Rows[0]["Equity"]);
                             balancedPatt = Convert.ToDecimal(investmentpatternData.Rows[0]["Balanced"]);
                             debtPatt = Convert.ToDecimal(investmentpatternData.Rows[0]["Debt"]);
@@ -781,7 +781,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             {
                 projectionRow = reScenarioProjectionTable.NewRow();
                 projectionRow["ScenDetaID"] = scenarioProjectionRow["ScenDetaID"];
-                projectionRow["ProjYear"] = Convert.ToString(year);
+                projectionRow["ProjYear"] = year;
                 projectionRow["Equity"] = scenarioProjectionRow["Equity"];
                 projectionRow["Balanced"] = scenarioProjectionRow["Balanced"];
                 projectionRow["Debt"] = scenarioProjectionRow["Debt"];
