@@ -35,7 +35,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         private double sumAssuredComp = 0;
         private double sumAssuredCompBeni = 0;
         private double premium = 0;
-        private double tmpPremium = 0;
+        private double yearlyPremium = 0;
         private bool isInsuComp = false;
         private int riskGrowAt = 0; 
         private double riskCoveGrowPC = 0;
@@ -46,15 +46,16 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         private int terms = 0, term = 0;
         private int investTerm = 0;
         private int modeOfPayment = 0;
-        private double tempPremium = 0;
+        private double instalmentPremium = 0;
         /// <summary>
-        /// i, m and n are separate cursors into InvestmentpatternData, used by
-        /// GetFundInvFundBreakup, GetInvDetails and GetBenifitsIllustration respectively. They must
-        /// move in step, because each method moves its own cursor to the next age band on its own.
+        /// breakupBandIndex, detailsBandIndex and benefitBandIndex are separate cursors into
+        /// InvestmentpatternData, used by GetFundInvFundBreakup, GetInvDetails and
+        /// GetBenifitsIllustration respectively. They must move in step, because each method moves
+        /// its own cursor to the next age band on its own.
         /// </summary>
-        private int i = 0;
-        private int m = 0;
-        private int n = 0;
+        private int breakupBandIndex = 0;
+        private int detailsBandIndex = 0;
+        private int benefitBandIndex = 0;
         private double investAmtTotal = 0;
         private double equiEntrLoad = 0, balaEntrLoad = 0,
              debtEntrLoad = 0;
@@ -82,7 +83,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         private double investmentMain = 0;
         /// <summary>
         /// Cursor into InvestmentpatternData used only by GetInsuBeniIllustrationData for
-        /// single-payment quotations, kept apart from i, m and n.
+        /// single-payment quotations, kept apart from breakupBandIndex, detailsBandIndex and
+        /// benefitBandIndex.
         /// </summary>
         private int invePattCount = 0;
         private double riskCoveredNormal = 0;
@@ -134,7 +136,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 year = 1;
                 age = Convert.ToInt32(dataset.Tables["QuotationData"].Rows[0]["Age"]);
                 terms = Convert.ToInt32(dataset.Tables["QuotationData"].Rows[0]["Term"]);
-                tempPremium = Convert.ToDouble(dataset.Tables["QuotationData"].Rows[0]["Premium"]);
+                instalmentPremium = Convert.ToDouble(dataset.Tables["QuotationData"].Rows[0]["Premium"]);
                 isInsuComp = Convert.ToBoolean(dataset.Tables["QuotationData"].Rows[0]["IsGrowComp"]);
                 riskGrowAt = Convert.ToInt32(dataset.Tables["QuotationData"].Rows[0]["ApplyRiskGrowAt"]);
                 riskCoverPC = Convert.ToDouble(dataset.Tables["QuotationData"].Rows[0]["RiskCovePC"]);
@@ -165,28 +167,28 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 if (modeOfPayment == 1)//Monthly
                 {
                     investAmtTotal = Convert.ToDouble(dataset.Tables["FundInvestmentData"].Rows[0]["InstAmou"]) * 12;
-                    premium = tempPremium * 12;
+                    premium = instalmentPremium * 12;
                 }
                 else if (modeOfPayment == 2)//Quarterly
                 {
                     investAmtTotal = Convert.ToDouble(dataset.Tables["FundInvestmentData"].Rows[0]["InstAmou"]) * 4;
-                    premium = tempPremium * 4;
+                    premium = instalmentPremium * 4;
                 }
                 else if (modeOfPayment == 3)//Half Yearly
                 {
                     investAmtTotal = Convert.ToDouble(dataset.Tables["FundInvestmentData"].Rows[0]["InstAmou"]) * 2;
-                    premium = tempPremium * 2;
+                    premium = instalmentPremium * 2;
                 }
                 else //Yearly
                 {
                     investAmtTotal = Convert.ToDouble(dataset.Tables["FundInvestmentData"].Rows[0]["InstAmou"]);
-                    premium = tempPremium;
+                    premium = instalmentPremium;
                 }
 
                 // Keeps the yearly investment for the report header, because investAmtTotal is the
                 // figure the yearly loop works from.
                 investmentMain = investAmtTotal;
-                tmpPremium = premium;
+                yearlyPremium = premium;
 
                 FormatInsurancetable();
 
@@ -251,7 +253,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     }
 
                     // For single payment, premium stays 0 from year 2 onward. YearlyPremium,
-                    // written after the loop, shows the first year's premium kept in tmpPremium.
+                    // written after the loop, shows the first year's premium kept in yearlyPremium.
                     if (modeOfPayment == 0 && term > 1)
                     {
                         premium = 0;
@@ -299,7 +301,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 dataset.Tables["QuotationData"].Rows[0]["TermRideYearUpto"] = dr[0]["YearUpto"];
 
                 dataset.Tables["QuotationData"].Rows[0]["YearlyInvestMent"] = investmentMain;
-                dataset.Tables["QuotationData"].Rows[0]["YearlyPremium"] = tmpPremium;
+                dataset.Tables["QuotationData"].Rows[0]["YearlyPremium"] = yearlyPremium;
 
                 dr = dataset.Tables["InsuranceData"].Select("RideType=3");
 
@@ -709,26 +711,26 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 // The cursor moves at most one band per year. If the age is outside both the
                 // current band and the next, the next band's split is still used. Once the cursor
                 // is past the last band, all amounts stay 0.
-                if(i<=Convert.ToInt32(invePattern.Rows.Count -1))
+                if(breakupBandIndex<=invePattern.Rows.Count -1)
                 {
-                if (age >= Convert.ToInt32(invePattern.Rows[i]["AgeFrom"]) &&
-                      age <= Convert.ToInt32(invePattern.Rows[i]["AgeTo"]))
+                if (age >= Convert.ToInt32(invePattern.Rows[breakupBandIndex]["AgeFrom"]) &&
+                      age <= Convert.ToInt32(invePattern.Rows[breakupBandIndex]["AgeTo"]))
                 {
-                    equiInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Equity"])) / 100;
-                    balInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Balanced"])) / 100;
-                    debtInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Debt"])) / 100;
+                    equiInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[breakupBandIndex]["Equity"])) / 100;
+                    balInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[breakupBandIndex]["Balanced"])) / 100;
+                    debtInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[breakupBandIndex]["Debt"])) / 100;
                 }
                 else
                 {
                     if ((term <= terms))
                     {
-                        i++;
+                        breakupBandIndex++;
 
-                        if (i <= Convert.ToInt32(invePattern.Rows.Count - 1))
+                        if (breakupBandIndex <= invePattern.Rows.Count - 1)
                         {
-                            equiInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Equity"])) / 100;
-                            balInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Balanced"])) / 100;
-                            debtInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[i]["Debt"])) / 100;
+                            equiInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[breakupBandIndex]["Equity"])) / 100;
+                            balInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[breakupBandIndex]["Balanced"])) / 100;
+                            debtInvestAmount = (tempInvestAmtTotal * Convert.ToDouble(invePattern.Rows[breakupBandIndex]["Debt"])) / 100;
                         }
                     }
                 }
@@ -799,25 +801,25 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                 inveGrowthDataRow = reInvestmentGrTable.NewRow();
 
-                if (m <= Convert.ToInt32(invePatternData.Rows.Count - 1))
+                if (detailsBandIndex <= invePatternData.Rows.Count - 1)
                 {
-                    if (age >= Convert.ToInt32(invePatternData.Rows[m]["AgeFrom"]) &&
-                        age <= Convert.ToInt32(invePatternData.Rows[m]["AgeTo"]))
+                    if (age >= Convert.ToInt32(invePatternData.Rows[detailsBandIndex]["AgeFrom"]) &&
+                        age <= Convert.ToInt32(invePatternData.Rows[detailsBandIndex]["AgeTo"]))
                     {
-                        equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Equity"])) / 100;
-                        balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Balanced"])) / 100;
-                        debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Debt"])) / 100;
+                        equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Equity"])) / 100;
+                        balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Balanced"])) / 100;
+                        debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Debt"])) / 100;
                     }
                     else
                     {
                         if ((term <= terms))
                         {
-                            m++;
-                            if (m <= Convert.ToInt32(invePatternData.Rows.Count - 1))
+                            detailsBandIndex++;
+                            if (detailsBandIndex <= invePatternData.Rows.Count - 1)
                             {
-                                equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Equity"])) / 100;
-                                balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Balanced"])) / 100;
-                                debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[m]["Debt"])) / 100;
+                                equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Equity"])) / 100;
+                                balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Balanced"])) / 100;
+                                debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Debt"])) / 100;
                             }
                         }
                     }
@@ -910,32 +912,32 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 
                 beniIllustrationDataRow = reBeniIlluTable.NewRow();
 
-                if (n <= Convert.ToInt32(invePatternData.Rows.Count - 1))
+                if (benefitBandIndex <= invePatternData.Rows.Count - 1)
                 {
-                    if (age >= Convert.ToInt32(invePatternData.Rows[n]["AgeFrom"]) &&
-                        age <= Convert.ToInt32(invePatternData.Rows[n]["AgeTo"]))
+                    if (age >= Convert.ToInt32(invePatternData.Rows[benefitBandIndex]["AgeFrom"]) &&
+                        age <= Convert.ToInt32(invePatternData.Rows[benefitBandIndex]["AgeTo"]))
                     {
-                        equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Equity"])) / 100;
-                        balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Balanced"])) / 100;
-                        debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Debt"])) / 100;
+                        equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[benefitBandIndex]["Equity"])) / 100;
+                        balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[benefitBandIndex]["Balanced"])) / 100;
+                        debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[benefitBandIndex]["Debt"])) / 100;
                     }
                     else
                     {
                         if ((term <= terms))
                         {
-                            n++;
-                            if (n <= Convert.ToInt32(invePatternData.Rows.Count - 1))
+                            benefitBandIndex++;
+                            if (benefitBandIndex <= invePatternData.Rows.Count - 1)
                             {
-                                equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Equity"])) / 100;
-                                balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Balanced"])) / 100;
-                                debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[n]["Debt"])) / 100;
+                                equiInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[benefitBandIndex]["Equity"])) / 100;
+                                balInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[benefitBandIndex]["Balanced"])) / 100;
+                                debtInvestAmount = (tempInvestAmt * Convert.ToDouble(invePatternData.Rows[benefitBandIndex]["Debt"])) / 100;
                             }
                         }
                     }
 
                     // A "No Investments" band shows no annual investment and no risk charges for
                     // that year, and so does an age past the last band.
-                    if (n > Convert.ToInt32(invePatternData.Rows.Count - 1) || Convert.ToString(invePatternData.Rows[n]["RiskDesc"]) == "No Investments")
+                    if (benefitBandIndex > invePatternData.Rows.Count - 1 || Convert.ToString(invePatternData.Rows[benefitBandIndex]["RiskDesc"]) == "No Investments")
                     {
                         totalInvestAmt = 0;
                         riskCost = 0;
@@ -975,8 +977,8 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                 // Fund growth is read from the investment-growth row already rounded for this
                 // year, so the two tables agree on growth.
-                fundInvestmentGrowth = Convert.ToDouble(Convert.ToDouble(inveGrowthDataRow["EquiGrow"]) +
-                    Convert.ToDouble(inveGrowthDataRow["BalGrow"]) + Convert.ToDouble(inveGrowthDataRow["DebtGrow"]));
+                fundInvestmentGrowth = Convert.ToDouble(inveGrowthDataRow["EquiGrow"]) +
+                    Convert.ToDouble(inveGrowthDataRow["BalGrow"]) + Convert.ToDouble(inveGrowthDataRow["DebtGrow"]);
 
                 //Set closing balance
                 fundClosingBalance = fundOpeningBalance + tempInvestAmt + fundInvestmentGrowth;
