@@ -24,7 +24,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         private string profPathFeMale = "";
         private string highPathFeMale = "";
         private string dreamPath = "";
-        private string acuidreamPath = "";
+        private string dreamHousePath = "";
         private string mediExpPath = "";
         private DataTable imageTable = null;
         private DataTable MarrTable = null;
@@ -46,11 +46,11 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         private int scenID = 0;
         private int year = 0;
         private int age = 0;
-        private int AGE = 0;
-        private int childAge = 0;
+        private int quotAge = 0;
+        private int objectiveYear = 0;
         private string Chilgender = "";
         private int modeOfPayment = 0;
-        private int m = 0;
+        private int detailsBandIndex = 0;
         private double investAmtTotal = 0;
         private double equiEntrLoad = 0;
         private double balaEntrLoad = 0;
@@ -158,9 +158,9 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                 reCustomerRow["PresAge"] = processData.Tables["QuotationData"].Rows[0]["AGE"];
 
-                // AGE is kept separately from age, which changes during the projection.
+                // quotAge is kept separately from age, which changes during the projection.
                 // SetObjectiveTable needs the unchanged quoted age.
-                AGE = Convert.ToInt32(processData.Tables["QuotationData"].Rows[0]["AGE"]);
+                quotAge = Convert.ToInt32(processData.Tables["QuotationData"].Rows[0]["AGE"]);
 
                 reCustomerRow["ScenID"] = processData.Tables["QuotationData"].Rows[0]["ScenID"];
 
@@ -398,17 +398,17 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 terms = Convert.ToInt32(processData.Tables["InvestmentpatternData"].Rows[processData.Tables["InvestmentpatternData"].Rows.Count - 1]["AgeTo"]) - Convert.ToInt32(processData.Tables["InvestmentpatternData"].Rows[0]["AgeFrom"]);
                 // This is a calendar year, not an age. It is matched against objective YearFrom
                 // values.
-                childAge = quotDate.Year;
+                objectiveYear = quotDate.Year;
                 FormatScenProjectionTable();
                 // The loop runs terms + 1 times, from the first band's AgeFrom to the last band's
                 // AgeTo inclusive. PerformanceData needs at least that many rows.
                 for (term = 0; term <= terms; term++)
                 {
-                    // GetInvDetails reads term, age, year and childAge from fields. It must run
+                    // GetInvDetails reads term, age, year and objectiveYear from fields. It must run
                     // before they are advanced, so its first row uses the quote year and the
                     // present age.
                     GetInvDetails(processData.Tables["InvestmentpatternData"], processData.Tables["FundInvestmentData"], processData.Tables["ObjectiveData"]);
-                    childAge = childAge + 1;
+                    objectiveYear = objectiveYear + 1;
                     year = year + 1;
                     age = age + 1;
                     DataRow reScenPro = reScenProjectionTable.NewRow();
@@ -500,7 +500,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 DreamTable = ConvertToBinary(dreamPath, "", DreamTable);
                 reFreedomULIPDataset.Tables.Add(DreamTable);
 
-                acuidreamPath = processparameter.Item("DreamHouse").Value.ToString();
+                dreamHousePath = processparameter.Item("DreamHouse").Value.ToString();
                 //Dream house images
 
                 DreamHouseTable = new DataTable("DreamHouseImgTable");
@@ -510,7 +510,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 DreamHouseTable.Columns.Add("Logo2", typeof(byte[]));
 
                 //To get the data into dataset
-                DreamHouseTable = ConvertToBinary(acuidreamPath, "", DreamHouseTable);
+                DreamHouseTable = ConvertToBinary(dreamHousePath, "", DreamHouseTable);
 
                 reFreedomULIPDataset.Tables.Add(DreamHouseTable);
 
@@ -692,19 +692,18 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
 
                 double objeAmount = 0.0;
                 string objecName = "";
-                double equiClosAmt = 0.0;
-                double balaClosAmt = 0.0;
-                double debtClosAmt = 0.0;
-                double OpenBala = 0.0;
+                double equiEntryLoadAmt = 0.0;
+                double balaEntryLoadAmt = 0.0;
+                double debtEntryLoadAmt = 0.0;
                 double remainInves;
                 // Investment beginning balance of the month effectively 
 
                 remainInves = amtInves = investAmtTotal;
 
-                // childAge here holds a calendar year: it starts at quotDate.Year and goes up by
+                // objectiveYear here holds a calendar year: it starts at quotDate.Year and goes up by
                 // one each term. So only objectives whose YearFrom equals the projected year are
                 // withdrawn in that year. Their FutuValu amounts are summed into the withdrawal.
-                DataRow[] childeRows = objectiveTable.Select("YearFrom=" + childAge);
+                DataRow[] childeRows = objectiveTable.Select("YearFrom=" + objectiveYear);
 
                 foreach (DataRow objeRow in childeRows)
                 {
@@ -758,7 +757,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 // amount only while term is below investTerm. investTerm is set to 1 only for mode
                 // 0, so a lump sum goes in during the first year and every later year adds
                 // nothing. Zeroing investAmtTotal also zeroes the Investment column written below.
-                if (modeOfPayment == 0 || Convert.ToInt32(invePatternData.Rows[m]["RiskAppeID"]) == 4)
+                if (modeOfPayment == 0 || Convert.ToInt32(invePatternData.Rows[detailsBandIndex]["RiskAppeID"]) == 4)
                 {
                     if (term < investTerm)
                     {
@@ -787,29 +786,29 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                     invePatternData.Rows[invePatternData.Rows.Count - 1]["Debt"] = invePatternData.Rows[invePatternData.Rows.Count - 2]["Debt"];
                 }
 
-                // m is a field, so the current band index carries over from one term to the next.
-                // It only moves forward, by at most one band per call. It is never reset, so each
-                // ProcessData run expects a fresh instance.
-                if (!(m > (invePatternData.Rows.Count - 1)))
+                // detailsBandIndex is a field, so the current band index carries over from one term to
+                // the next. It only moves forward, by at most one band per call. It is never reset, so
+                // each ProcessData run expects a fresh instance.
+                if (!(detailsBandIndex > (invePatternData.Rows.Count - 1)))
                 {
                     // Inside the current band's age range, the year's investment is split by the
                     // band's percentages. For example, 50000 at 60/30/10 gives 30000 equity, 15000
                     // balanced and 5000 debt.
-                    if (age >= Convert.ToInt32(invePatternData.Rows[m]["AgeFrom"]) && age <= Convert.ToInt32(invePatternData.Rows[m]["AgeTo"]))
+                    if (age >= Convert.ToInt32(invePatternData.Rows[detailsBandIndex]["AgeFrom"]) && age <= Convert.ToInt32(invePatternData.Rows[detailsBandIndex]["AgeTo"]))
                     {
-                        amtEqui = amtInves * Convert.ToDouble(invePatternData.Rows[m]["Equity"]) / 100;
-                        amtBala = amtInves * Convert.ToDouble(invePatternData.Rows[m]["Balanced"]) / 100;
-                        amtDebt = amtInves * Convert.ToDouble(invePatternData.Rows[m]["Debt"]) / 100;
+                        amtEqui = amtInves * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Equity"]) / 100;
+                        amtBala = amtInves * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Balanced"]) / 100;
+                        amtDebt = amtInves * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Debt"]) / 100;
                     }
                     else
                     {
                         if (!(term > terms))
                         {
                             // This step moves to the next band as soon as age leaves the current
-                            // one. If age has passed the last band, Rows[m] is out of range and
-                            // the call throws.
-                            m = m + 1;
-                            if (Convert.ToInt32(invePatternData.Rows[m]["RiskAppeID"]) == 4)
+                            // one. If age has passed the last band, Rows[detailsBandIndex] is out of
+                            // range and the call throws.
+                            detailsBandIndex = detailsBandIndex + 1;
+                            if (Convert.ToInt32(invePatternData.Rows[detailsBandIndex]["RiskAppeID"]) == 4)
                             {
                                 if (term < investTerm)
                                 {
@@ -822,29 +821,29 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                                 }
 
                             }
-                            amtEqui = amtInves * Convert.ToDouble(invePatternData.Rows[m]["Equity"]) / 100;
-                            amtBala = amtInves * Convert.ToDouble(invePatternData.Rows[m]["Balanced"]) / 100;
-                            amtDebt = amtInves * Convert.ToDouble(invePatternData.Rows[m]["Debt"]) / 100;
+                            amtEqui = amtInves * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Equity"]) / 100;
+                            amtBala = amtInves * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Balanced"]) / 100;
+                            amtDebt = amtInves * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Debt"]) / 100;
                         }
                     }
                     // Last year's closing balance is re-split by the current band's percentages.
                     // This rebalances the carried fund whenever the band changes.
-                    equiClosBal = openbala * Convert.ToDouble(invePatternData.Rows[m]["Equity"]) / 100;
-                    balClosBal = openbala * Convert.ToDouble(invePatternData.Rows[m]["Balanced"]) / 100;
-                    debtClosBal = openbala * Convert.ToDouble(invePatternData.Rows[m]["Debt"]) / 100;
+                    equiClosBal = openbala * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Equity"]) / 100;
+                    balClosBal = openbala * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Balanced"]) / 100;
+                    debtClosBal = openbala * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Debt"]) / 100;
                 }
 
                 // The entry load is charged only on new money, not on the carried balance. For
                 // example, 30000 new equity at a 2 percent load costs 600.
-                equiClosAmt = amtEqui * (equiEntrLoad / 100);
-                balaClosAmt = amtBala * (balaEntrLoad / 100);
-                debtClosAmt = amtDebt * (debtEntrLoad / 100);
+                equiEntryLoadAmt = amtEqui * (equiEntrLoad / 100);
+                balaEntryLoadAmt = amtBala * (balaEntrLoad / 100);
+                debtEntryLoadAmt = amtDebt * (debtEntrLoad / 100);
                 amtEqui = equiClosBal + amtEqui;
                 amtBala = balClosBal + amtBala;
                 amtDebt = debtClosBal + amtDebt;
-                amtEqui = amtEqui - equiClosAmt;
-                amtBala = amtBala - balaClosAmt;
-                amtDebt = amtDebt - debtClosAmt;
+                amtEqui = amtEqui - equiEntryLoadAmt;
+                amtBala = amtBala - balaEntryLoadAmt;
+                amtDebt = amtDebt - debtEntryLoadAmt;
                 // Growth for Equity, Balanced and Debt
                 equiGrowAmount = (amtEqui * Convert.ToDouble(fundInvestment.Rows[term]["Equity"])) / 100;
 
@@ -863,33 +862,32 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
                 // before any withdrawal.
                 openbala = amtEqui + amtBala + amtDebt + sum;
                 reInveRow["InvestMent"] = investAmtTotal;
-                reInveRow["EntryLoad"] = equiClosAmt + balaClosAmt + debtClosAmt;
+                reInveRow["EntryLoad"] = equiEntryLoadAmt + balaEntryLoadAmt + debtEntryLoadAmt;
                 // The per-fund Investment columns use investAmtTotal rather than amtInves. For
                 // years after a lump sum, investAmtTotal is zero, so these columns show only the
                 // negative load.
-                reInveRow["EquiInve"] = (investAmtTotal * Convert.ToDouble(invePatternData.Rows[m]["Equity"]) / 100) - equiClosAmt;
+                reInveRow["EquiInve"] = (investAmtTotal * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Equity"]) / 100) - equiEntryLoadAmt;
                 reInveRow["EquiGrow"] = equiGrowAmount;
-                reInveRow["EquiClos"] = openbala * Convert.ToDouble(invePatternData.Rows[m]["Equity"]) / 100;
-                reInveRow["BalInve"] = (investAmtTotal * Convert.ToDouble(invePatternData.Rows[m]["Balanced"]) / 100) - balaClosAmt;
+                reInveRow["EquiClos"] = openbala * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Equity"]) / 100;
+                reInveRow["BalInve"] = (investAmtTotal * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Balanced"]) / 100) - balaEntryLoadAmt;
                 reInveRow["BalGrow"] = balGrowAmount;
-                reInveRow["BalClos"] = openbala * Convert.ToDouble(invePatternData.Rows[m]["Balanced"]) / 100;
-                reInveRow["DebtInve"] = (investAmtTotal * Convert.ToDouble(invePatternData.Rows[m]["Debt"]) / 100) - debtClosAmt;
+                reInveRow["BalClos"] = openbala * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Balanced"]) / 100;
+                reInveRow["DebtInve"] = (investAmtTotal * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Debt"]) / 100) - debtEntryLoadAmt;
                 reInveRow["DebtGrow"] = debtGrowAmount;
-                OpenBala = openbala;
                 // FundValue is recorded before this year's withdrawal is subtracted.
-                reInveRow["FundValue"] = OpenBala;
-                reInveRow["DebtClos"] = openbala * Convert.ToDouble(invePatternData.Rows[m]["Debt"]) / 100;
+                reInveRow["FundValue"] = openbala;
+                reInveRow["DebtClos"] = openbala * Convert.ToDouble(invePatternData.Rows[detailsBandIndex]["Debt"]) / 100;
 
                 // In the final projected year the whole fund value is withdrawn, so TotaLiqu ends
                 // at zero.
                 if (term == terms)
                 {
-                    objeAmount = OpenBala;
+                    objeAmount = openbala;
                 }
 
                 // Whatever remains after this year's withdrawals becomes next year's opening
                 // balance. It can go negative when goals exceed the fund.
-                openbala = OpenBala - objeAmount;
+                openbala = openbala - objeAmount;
 
                 // The final row's withdrawal is the whole fund, not the sum of the goals.
                 reInveRow["AmountWithDraw"] = objeAmount;
@@ -1062,65 +1060,65 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         /// <summary>
         /// 
         /// </summary>
-        /// <param name="objeRow"></param>
+        /// <param name="objeRows"></param>
         /// <returns></returns>
-        private DataTable SetObjectiveTable(DataRow[] objeRow)
+        private DataTable SetObjectiveTable(DataRow[] objeRows)
         {
             // This local table shadows the field of the same name, so it does not affect
             // reObjecTable.
             DataTable reObjecTable = null;
 
             reObjecTable = FormatObjectTable();
-            foreach (DataRow objeRow1 in objeRow)
+            foreach (DataRow objeRow in objeRows)
             {
                 // Each objective restarts the parent's age at the quoted age, so all objectives
                 // begin from the same base.
-                int cuAge = AGE;
-                int ageF = 0;
+                int parentAge = quotAge;
+                int childAgeFrom = 0;
                 int childAge = 0;
                 int currentYear = 0;
                 double futuAmount=0;
                 // This converts the objective's calendar window into the child's ages. For
                 // example, YearFrom 2030, ChilAge 5 and a quote in 2020 give an age of 15.
-                ageF = Convert.ToInt32(objeRow1["YearFrom"]) + Convert.ToInt32(objeRow1["ChilAge"]) - quotDate.Year;
-                int ageT = Convert.ToInt32(objeRow1["YearTo"]) + Convert.ToInt32(objeRow1["ChilAge"]) - quotDate.Year;
+                childAgeFrom = Convert.ToInt32(objeRow["YearFrom"]) + Convert.ToInt32(objeRow["ChilAge"]) - quotDate.Year;
+                int childAgeTo = Convert.ToInt32(objeRow["YearTo"]) + Convert.ToInt32(objeRow["ChilAge"]) - quotDate.Year;
                 // This gives the calendar year of the first row. With the same numbers, 2020 + 15
                 // - 5 = 2030, which equals YearFrom.
-                currentYear = Convert.ToInt32(quotDate.AddYears(ageF).Year) - Convert.ToInt32(objeRow1["ChilAge"]);
-                futuAmount = Convert.ToDouble(objeRow1["FutuValu"]); ;
-                childAge = Convert.ToInt32(objeRow1["ChilAge"]);
+                currentYear = quotDate.AddYears(childAgeFrom).Year - Convert.ToInt32(objeRow["ChilAge"]);
+                futuAmount = Convert.ToDouble(objeRow["FutuValu"]); ;
+                childAge = Convert.ToInt32(objeRow["ChilAge"]);
                 // One row is written for each year from YearFrom to YearTo, inclusive. If YearTo
                 // is before YearFrom, no row is written for that objective.
-                for (int i = ageF; i <= ageT; i++)
+                for (int i = childAgeFrom; i <= childAgeTo; i++)
                 {
-                    DataRow objeRow2 = reObjecTable.NewRow();
+                    DataRow reObjeRow = reObjecTable.NewRow();
                     
-                    objeRow2["Year"] = currentYear;
-                    objeRow2["YourAge"] = cuAge;
-                    objeRow2["ChildAge"] = childAge;                
-                    objeRow2["ChildAgeFrom"] = ageF;
-                    objeRow2["ChildAgeTo"]= Convert.ToInt32(objeRow1["YearTo"]) + Convert.ToInt32(objeRow1["ChilAge"]) - quotDate.Year;
-                    objeRow2["ChildName"] = objeRow1["ChilName"];
-                    objeRow2["ChildGend"] = objeRow1["ChilGend"];
+                    reObjeRow["Year"] = currentYear;
+                    reObjeRow["YourAge"] = parentAge;
+                    reObjeRow["ChildAge"] = childAge;                
+                    reObjeRow["ChildAgeFrom"] = childAgeFrom;
+                    reObjeRow["ChildAgeTo"]= Convert.ToInt32(objeRow["YearTo"]) + Convert.ToInt32(objeRow["ChilAge"]) - quotDate.Year;
+                    reObjeRow["ChildName"] = objeRow["ChilName"];
+                    reObjeRow["ChildGend"] = objeRow["ChilGend"];
                     // This keeps only the gender of the last row processed.
-                    Chilgender = Convert.ToString(objeRow1["ChilGend"]);
-                    objeRow2["CurrAmount"] = Convert.ToDouble(objeRow1["PresValu"]);
-                    objeRow2["FutuAmount"] = futuAmount;
-                    objeRow2["Inflation"] = objeRow1["Inflation"];
+                    Chilgender = Convert.ToString(objeRow["ChilGend"]);
+                    reObjeRow["CurrAmount"] = Convert.ToDouble(objeRow["PresValu"]);
+                    reObjeRow["FutuAmount"] = futuAmount;
+                    reObjeRow["Inflation"] = objeRow["Inflation"];
 
-                    reObjecTable.Rows.Add(objeRow2);
+                    reObjecTable.Rows.Add(reObjeRow);
                     // The parent's age advances every row; the child's only when the objective
                     // gives one.
-                    cuAge = cuAge + 1;
+                    parentAge = parentAge + 1;
                     if (childAge != 0)
                     {                    
                         childAge = childAge + 1;
                     }
 
-                    ageF = ageF + 1;
+                    childAgeFrom = childAgeFrom + 1;
                     // The future amount compounds at the objective's inflation rate each year. For
                     // example, 100000 at 10 gives 110000, then 121000.
-                    futuAmount = futuAmount + ((futuAmount * (Convert.ToDouble(objeRow1["Inflation"]) / 100)));
+                    futuAmount = futuAmount + ((futuAmount * (Convert.ToDouble(objeRow["Inflation"]) / 100)));
                     currentYear = currentYear + 1;
 
                 }
@@ -1156,7 +1154,7 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             }
         }
 
-        private DataTable ConvertToBinary(string imageFilePath1, string imageFilePath2, DataTable imagTable)
+        private DataTable ConvertToBinary(string firstImageFilePath, string secondImageFilePath, DataTable imagTable)
         {
 
             DataTable imageTable = new DataTable();
@@ -1166,22 +1164,22 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
             {
                 // A row is added only when the first image exists. Otherwise the table is returned
                 // empty, with the columns cloned from the template.
-                if (imageFilePath1 != "" && System.IO.File.Exists(imageFilePath1))
+                if (firstImageFilePath != "" && System.IO.File.Exists(firstImageFilePath))
                 {
-                    byte[] picture = null;
-                    byte[] picture1 = null;
-                    picture = dataLibrary.GetImageFromFile(imageFilePath1);
-                    if (System.IO.File.Exists(imageFilePath2))
+                    byte[] firstImage = null;
+                    byte[] secondImage = null;
+                    firstImage = dataLibrary.GetImageFromFile(firstImageFilePath);
+                    if (System.IO.File.Exists(secondImageFilePath))
                     {
-                        picture1 = dataLibrary.GetImageFromFile(imageFilePath2);
+                        secondImage = dataLibrary.GetImageFromFile(secondImageFilePath);
                     }
 
                     DataRow imageRow = imageTable.NewRow();
-                    imageRow["Logo1"] = picture;
+                    imageRow["Logo1"] = firstImage;
                     // Logo2 stays DBNull when the second path is empty or the file is missing.
-                    if (imageFilePath2 != "" && picture1 != null)
+                    if (secondImageFilePath != "" && secondImage != null)
                     {
-                        imageRow["Logo2"] = picture1;
+                        imageRow["Logo2"] = secondImage;
                     }
                     imageTable.Rows.Add(imageRow);
                 }
@@ -1203,12 +1201,12 @@ namespace Bralerio.AppServices.BusinessLogic.VMGold.MF
         /// <returns></returns>
         private IProcessReportDataEx CreateDALInstance()
         {
-            MFREPreSaleDALFactory freeDALFactory = null;
+            MFREPreSaleDALFactory dalFactory = null;
             try
             {
-                freeDALFactory = new MFREPreSaleDALFactory(this.dataLibrary);
+                dalFactory = new MFREPreSaleDALFactory(this.dataLibrary);
                 // The DAL is chosen by the REPreSale.MP report kind.
-                return freeDALFactory.GetMFREPreSaleDALEx(REPreSale.MP);
+                return dalFactory.GetMFREPreSaleDALEx(REPreSale.MP);
             }
             catch
             {
